@@ -1,0 +1,17 @@
+using UnityEngine;
+using Xft;
+
+/// <summary>
+/// 机器人管理类
+/// </summary>
+public class AIManager : MonoBehaviour
+{
+
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+    }
+}

@@ -1,0 +1,14 @@
+namespace QuavaVan
+{
+    /// <summary>
+    /// Context that opens the coin pack shop.
+    /// </summary>
+    public class BuyCoinContext : BaseContext
+    {
+        public BuyCoinContext()
+            : base(UIType.BuyCoinMenu)
+        {
+
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace QuavaVan
+{
+    /// <summary>
+    /// Context that opens the end-of-level results screen.
+    /// </summary>
+    public class VictoryContext : BaseContext
+    {
+        public VictoryContext():base(UIType.VictoryMenu)
+        {
+
+        }
+    }
+}
