@@ -1,5 +1,4 @@
 using UnityEngine;
-using Xft;
 
 /// <summary>
 /// 机器人管理类

@@ -39,7 +39,7 @@ public class BulletManager : MonoBehaviour {
             bullet.Init(bulletQueue, transform, bulletInfo, damage, DataCenter.Instance.GameData.bulletInfoCollection.trailParticleGameObject, isMainCharacter);
             // The layer is set only when a bullet is created; pooled bullets keep it. The children
             // are set too so the trail collides the same way.
-            if (characterType == CharacterType.MainCharacter)
+            if (characterType == CharacterType.Player)
             {
                 SetLayerId(bullet.transform, LayerMask.NameToLayer("CharacterProjectile"));
             }

@@ -191,9 +191,9 @@ namespace QuavaVan
             {
                 buttonCoin.CoinCost = config.coinCost;
             }
-            // The Natural value marks a power-up with no in-app product, so its IAP button is not
+            // The none value marks a power-up with no in-app product, so its IAP button is not
             // initialised.
-            if (config.iapProductType != PowerUpPropsType.Natural)
+            if (config.iapProductType != IabProductType.none)
             {
                 buttonIab.Init(config);
             }

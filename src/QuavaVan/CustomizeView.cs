@@ -4,7 +4,6 @@ using QuameVik;
 using UnityEngine.Events;
 using DG.Tweening;
 using PlatformerPro;
-using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 using LitJson;
 

@@ -2,7 +2,6 @@ namespace QuavaVan
 {
     using UnityEngine;
     using UnityEngine.UI;
-    using UnityEngine.Advertisements;
     using DG.Tweening;
     /// <summary>
     /// 购物界面
@@ -311,7 +310,7 @@ namespace QuavaVan
                     buttonCoin.CoinCost = dObject.coinCost;
                 }
 
-                if (dObject.iapProductType != IAPProduct.none)
+                if (dObject.iapProductType != IabProductType.none)
                 {
                     buttonIab.Init(dObject);
                 }
@@ -418,7 +417,7 @@ namespace QuavaVan
                     buttonCoin.CoinCost = GunObject.coinCost;
                 }
 
-                if (GunObject.iapProductType != IAPProduct.none)
+                if (GunObject.iapProductType != IabProductType.none)
                 {
                     buttonIab.Init(GunObject);
                 }
