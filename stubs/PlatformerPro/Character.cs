@@ -96,7 +96,7 @@ namespace PlatformerPro
 
         void Update()
         {
-            if (Input == null) { foreach (Input i in UnityEngine.Object.AllComponents<Input>()) { Input = i; break; } }
+            if (Input == null) { foreach (Input i in UnityEngine.Object.AllComponents<Input>()) if (i.isActiveAndEnabled) { Input = i; break; } }
             float dt = TimeManager.FrameTime;
             if (Input == null || dt <= 0f) return;
             PreviousVelocity = Velocity;

@@ -7,7 +7,7 @@
 //   "components": [ { "$type": "Image", field: value, ... } ], "children": [ ..., { "$prefab": "Other/Path", overrides } ] }
 // ScriptableObject: { "$type": "GameData", field: value, ... }
 // Values: numbers, bools, strings; enums by name; vectors and colors as arrays; quaternions as euler arrays;
-// [Serializable] classes as objects; art as its name; {"$ref": "child/path"} an object of this prefab ("" = root);
+// [Serializable] classes as objects; children of a RectTransform get one too; art as its name; {"$ref": "child/path"} an object of this prefab ("" = root);
 // {"$asset": "Res/Path"} another asset; a Button's "onClick": [ { "target": path, "type": component, "method": name, "arg": value } ].
 using System;
 using System.Collections;
@@ -35,6 +35,7 @@ namespace UnityEngine
     public static class Resources
     {
         internal static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
+        static readonly HashSet<string> missing = new HashSet<string>();
         static readonly Dictionary<(Type, string), Object> placeholders = new Dictionary<(Type, string), Object>();
         public static string root = Path.Combine(AppContext.BaseDirectory, "Resources");
 
@@ -52,7 +53,7 @@ namespace UnityEngine
                     string text = new[] { ".bytes", ".txt", ".json" }.Select(e => file + e).FirstOrDefault(File.Exists);
                     if (text != null) asset = new TextAsset { bytes = File.ReadAllBytes(text) };
                     else if (Loader.IsArt(type)) return Placeholder(type, Path.GetFileName(path));
-                    else { Debug.LogWarning("Resources.Load: no asset at " + path); return null; }
+                    else { if (missing.Add(path)) Debug.LogWarning("Resources.Load: no asset at " + path); return null; }
                 }
                 asset.name = Path.GetFileName(path);
                 cache[path] = asset;
@@ -104,14 +105,14 @@ namespace UnityEngine
         internal static GameObject Prefab(JsonData d)
         {
             var pending = new List<(object, JsonData)>();
-            GameObject root = Tree(d, pending);
+            GameObject root = Tree(d, pending, false);
             foreach (var (target, json) in pending) Apply(target, json, root);
             return root;
         }
 
         static bool Has(JsonData d, string key) => d.IsObject && ((IDictionary)d).Contains(key);
 
-        static GameObject Tree(JsonData d, List<(object, JsonData)> pending)
+        static GameObject Tree(JsonData d, List<(object, JsonData)> pending, bool rectParent)
         {
             JsonData comps = Has(d, "components") ? d["components"] : null;
             GameObject g;
@@ -119,7 +120,7 @@ namespace UnityEngine
                 g = (GameObject)Cloner.Clone(Resources.Load<GameObject>((string)d["$prefab"]), null, false, null, true);
             else
             {
-                bool rect = comps != null && Enumerable.Range(0, comps.Count).Any(i => (string)comps[i]["$type"] == "RectTransform");
+                bool rect = rectParent || comps != null && Enumerable.Range(0, comps.Count).Any(i => (string)comps[i]["$type"] == "RectTransform");
                 g = new GameObject("GameObject", true, rect ? typeof(RectTransform) : typeof(Transform));
             }
             if (Has(d, "name")) g.name = (string)d["name"];
@@ -138,7 +139,7 @@ namespace UnityEngine
                 pending.Add((c, comps[i]));
             }
             if (Has(d, "children"))
-                foreach (JsonData child in (IEnumerable)d["children"]) Tree(child, pending).transform.SetParentRaw(tr);
+                foreach (JsonData child in (IEnumerable)d["children"]) Tree(child, pending, tr is RectTransform).transform.SetParentRaw(tr);
             return g;
         }
 

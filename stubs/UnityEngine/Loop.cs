@@ -65,7 +65,7 @@ namespace UnityEngine
         {
             string scene = pendingScene;
             pendingScene = null;
-            foreach (GameObject r in GameObject.roots.ToArray()) if (!r.keepOnLoad) r.DestroyTree();
+            foreach (GameObject r in GameObject.roots.ToArray().Reverse()) if (!r.keepOnLoad) r.DestroyTree();
             destroys.Clear();
             SceneManagement.SceneManager.active = scene;
             SceneBuilder?.Invoke(scene);
@@ -74,7 +74,7 @@ namespace UnityEngine
         /// <summary>For tests: destroys every object and starts the clock again.</summary>
         public static void Reset()
         {
-            foreach (GameObject r in GameObject.roots.ToArray()) r.DestroyTree();
+            foreach (GameObject r in GameObject.roots.ToArray().Reverse()) r.DestroyTree();
             destroys.Clear();
             pendingScene = null;
             Time.Reset();
