@@ -42,6 +42,8 @@ public static class Program
             case "release": Release(a[1]); break;
             case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1])); PlayerLoop.Step(); break;
             case "tap": Input.Tap(new Vector3(F(1), F(2), 0)); PlayerLoop.Step(); PlayerLoop.Step(); break;
+            case "swipe": Swipe(new Vector3(F(1), F(2), 0), new Vector3(F(3), F(4), 0)); break;
+            case "pos": Console.WriteLine(Find(a[1]).transform.position); break;
             case "tree": Console.Write(Tree(a.Length > 1 ? a[1] : null)); break;
             case "scene": Console.WriteLine(SceneManager.GetActiveScene().name); break;
             case "quit": running = false; break;
@@ -53,6 +55,15 @@ public static class Program
     public static void Wait(float seconds)
     {
         for (int i = 0; i < Mathf.RoundToInt(seconds * 60); i++) PlayerLoop.Step();
+    }
+
+    /// <summary>One finger: down at P, moved by D, lifted (map scrolling reads touches).</summary>
+    public static void Swipe(Vector3 p, Vector3 d)
+    {
+        Input.SetTouch(p, TouchPhase.Began);
+        Input.SetTouch(p + d, TouchPhase.Moved);
+        Input.SetTouch(p + d, TouchPhase.Ended);
+        for (int i = 0; i < 3; i++) PlayerLoop.Step();
     }
 
     static GameObject Find(string path) => GameObject.Find(path) ?? throw new Exception("no active object at " + path);

@@ -107,6 +107,7 @@ public class CharacterPathController : MonoBehaviour
             // data, shows the tips and saves the position.
             StartCoroutine(DataCenter.Instance.InitMapdataAsyn(levelDataID, () =>
             {
+                DataCenter.Instance.CurrentProfile.CurrentFightLevel = levelDataID + 1;
                 ContextManager.Instance.Push(new GamePassTipsContext());
                 IsTweenOver = true;           // 在这里重置游戏状态 的标记
                 m_animator.SetBool("WALK", false);

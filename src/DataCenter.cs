@@ -249,18 +249,9 @@ public class DataCenter : MonoBehaviour
                     {
                         currentProfile.CoinCount += reward.coinCost;
 
-                        DecorateType dType = reward.DecorateObject.type;
-                        switch (dType)
+                        if (reward.DecorateObject.id != -1)
                         {
-                            case DecorateType.UpperCloth:
-                            if (reward.DecorateObject.id != -1)
-                            {
-                                gameData.DecorateCollection.upClothArray[reward.DecorateObject.id].unlock = true;
-                                UnlockObject(ObjectType.Decorate, DecorateType.UpperCloth,reward.DecorateObject.id);
-                            }
-                                break;
-                            default:
-                                break;
+                            UnlockObject(ObjectType.Decorate, reward.DecorateObject.type, reward.DecorateObject.id);
                         }
 
                         if (reward.gunId != -1)

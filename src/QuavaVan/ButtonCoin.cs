@@ -21,6 +21,8 @@ namespace QuavaVan
             set
             {
                 coinCost = value;
+                // The button is shown only while there is a price.
+                gameObject.SetActive(coinCost > 0);
                 // The setter needs coinText assigned, since it updates the label at once.
                 coinText.text = coinCost + string.Empty;
             }
@@ -61,14 +63,11 @@ namespace QuavaVan
 
 
         /// <summary>
-        /// Does nothing before Start has cached the button.
+        /// Clears the price, so the button stays hidden until a price is given.
         /// </summary>
         public void Init()
         {
-            if (button != null)
-            {
-                button.enabled = true;
-            }
+            CoinCost = 0;
         }
     }
 }

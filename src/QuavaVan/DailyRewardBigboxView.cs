@@ -109,8 +109,6 @@ namespace QuavaVan
                       DataCenter.Instance.UnlockObject(ObjectType.Gun, DecorateType.none, rewardGunId);
                       DataCenter.Instance.AddAchievement(AchievementType.WeaponMaster, 1);//加成就
                   }
-                  // The view pops one second later, so a second click in that gap would grant the
-                  // reward again.
                   Invoke("ReturnCallBack", 1);
               });
         }

@@ -46,12 +46,6 @@ namespace QuavaVan
 
             boxAnimator.Play("left_corner");
             AudioManager.Instance.PlayRandomMusic(MusicType.home1, 2);
-            // The rate popup is pushed at every entry while the player has not switched it off.
-            if (DataCenter.Instance.AllowRateusPopup)
-            {
-                Singleton<ContextManager>.Instance.Push(new RatePopupContext());
-            }
-
             // The free-chest check waits a frame in a coroutine so it runs after the rest of
             // OnEnter and ends up above any rate popup.
             StartCoroutine(ShowFreeChest());
@@ -61,6 +55,11 @@ namespace QuavaVan
         public IEnumerator ShowFreeChest()
         {
             yield return null;
+            // The rate popup is pushed at every entry while the player has not switched it off.
+            if (DataCenter.Instance.AllowRateusPopup)
+            {
+                Singleton<ContextManager>.Instance.Push(new RatePopupContext());
+            }
             if (VictoryView.watchAdsFreeChest)
             {
                 Singleton<ContextManager>.Instance.Push(new FreeChestContext());
@@ -216,6 +215,7 @@ namespace QuavaVan
                         freeChestButton.onClick.RemoveAllListeners();
                         // A delay of 0 starts the countdown on the next invoke pass; the first
                         // tick already subtracts one second.
+                        CancelInvoke("TimerTick");
                         Invoke("TimerTick", 0.0f);
                     }
                     else

@@ -107,6 +107,8 @@ namespace QuavaVan
             }
             else
             {
+                claimButton.enabled = true;
+                claimButton.onClick.RemoveAllListeners();
                 claimButton.onClick.AddListener(() =>
                 {
                     AudioManager.Instance.PlayTone(ToneType.ButtonClick);

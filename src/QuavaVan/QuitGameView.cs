@@ -28,8 +28,7 @@ namespace QuavaVan
 				mask.gameObject.SetActive(true);
 			}
 
-			// Listeners are added on every entry without being removed first, so reopening the
-			// dialog adds extra handlers.
+			cancelButton.onClick.RemoveAllListeners();
 			cancelButton.onClick.AddListener(()=>{
 				// Cancel resets the time scale so play continues if it was paused while the dialog
 				// was open.
@@ -38,6 +37,7 @@ namespace QuavaVan
                 ReturnCallBack();
 			});
 
+			QuitButton.onClick.RemoveAllListeners();
 			QuitButton.onClick.AddListener(()=>{
                 AudioManager.Instance.PlayTone(ToneType.ButtonClick);
                 Application.Quit();

@@ -30,20 +30,21 @@ namespace QuavaVan
                 mask.gameObject.SetActive(true);
             }
 
-            // Listeners are added again on every entry, so a popup opened more than once runs each
-            // handler several times per click.
+            cancelButton.onClick.RemoveAllListeners();
             cancelButton.onClick.AddListener(() =>
             {
                 AudioManager.Instance.PlayTone(ToneType.ButtonClick);
                 ReturnCallBack();
             });
 
+            RateButton.onClick.RemoveAllListeners();
             RateButton.onClick.AddListener(() =>
             {
                 AudioManager.Instance.PlayTone(ToneType.ButtonClick);
 				Utility.Instance.RateUs ();
             });
 
+            tickCheckButton.onClick.RemoveAllListeners();
             tickCheckButton.onClick.AddListener(() =>
             {
                 AudioManager.Instance.PlayTone(ToneType.ButtonClick);

@@ -67,31 +67,34 @@ namespace QuavaVan
 			RefreshSoundStatus ();
 			RefreshNotificationStatus ();
 
-			// Listeners are added on every OnEnter and never removed, so a second entry attaches a
-			// second handler and each click would then flip the flag twice.
+			musicButton.onClick.RemoveAllListeners ();
 			musicButton.onClick.AddListener (() => {
 				QuameVik.AudioManager.Instance.PlayTone (QuameVik.ToneType.ButtonClick);
 				QuameVik.AudioManager.Instance.MusicStatus = !QuameVik.AudioManager.Instance.MusicStatus;
 				RefreshMusicStatus ();
 			});
 
+			soundButton.onClick.RemoveAllListeners ();
 			soundButton.onClick.AddListener (() => {
 				QuameVik.AudioManager.Instance.PlayTone (QuameVik.ToneType.ButtonClick);
 				QuameVik.AudioManager.Instance.SoundStatus = !QuameVik.AudioManager.Instance.SoundStatus;
 				RefreshSoundStatus ();
 			});
 
+			notificationButton.onClick.RemoveAllListeners ();
 			notificationButton.onClick.AddListener (() => {
 				QuameVik.AudioManager.Instance.PlayTone (QuameVik.ToneType.ButtonClick);
 				Utility.Instance.NotificationSwitch = !Utility.Instance.NotificationSwitch;
 				RefreshNotificationStatus ();
 			});
 
+			rateusButton.onClick.RemoveAllListeners ();
 			rateusButton.onClick.AddListener (() => {
 				QuameVik.AudioManager.Instance.PlayTone (QuameVik.ToneType.ButtonClick);
 				Utility.Instance.RateUs();
 			});
 
+			emailButton.onClick.RemoveAllListeners ();
 			emailButton.onClick.AddListener (() => {
 				QuameVik.AudioManager.Instance.PlayTone (QuameVik.ToneType.ButtonClick);
 				Utility.Instance.SendEmail();

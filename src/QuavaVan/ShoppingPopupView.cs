@@ -310,6 +310,7 @@ namespace QuavaVan
                     buttonCoin.CoinCost = dObject.coinCost;
                 }
 
+                buttonIab.gameObject.SetActive(dObject.iapProductType != IabProductType.none);
                 if (dObject.iapProductType != IabProductType.none)
                 {
                     buttonIab.Init(dObject);
@@ -417,6 +418,7 @@ namespace QuavaVan
                     buttonCoin.CoinCost = GunObject.coinCost;
                 }
 
+                buttonIab.gameObject.SetActive(GunObject.iapProductType != IabProductType.none);
                 if (GunObject.iapProductType != IabProductType.none)
                 {
                     buttonIab.Init(GunObject);

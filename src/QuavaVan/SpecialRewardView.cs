@@ -276,8 +276,8 @@ namespace QuavaVan
         }
 
         /// <summary>
-        /// Records the first locked reward item and counts it. index goes up for each earlier item
-        /// without a match, so the next opening can look in another group.
+        /// Records the first locked reward item and counts it. Without a match index moves to the
+        /// next group, so the next opening can look there.
         /// </summary>
         int GetDecorateId(DecorateObject[] dArray)
         {
@@ -291,11 +291,10 @@ namespace QuavaVan
                     itemCount++;
                     break;
                 }
-                //上一步骤未找到符合条件的decorateary，index继续增加
-                if (itemCount == 1)
-                {
-                    index++;
-                }
+            }
+            if (decorateId < 0)
+            {
+                index = (index + 1) % 6;
             }
             return decorateId;
         }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine.UI
 {
-    /// <summary>Keeps one cell per index 0..totalCount-1 under content, made from prefabSource.</summary>
+    /// <summary>Keeps one cell per index 0..totalCount-1 under content, made from prefabSource and named after it plus the index.</summary>
     public class LoopVerticalScrollRect : ScrollRect
     {
         public int totalCount;
@@ -33,6 +33,7 @@ namespace UnityEngine.UI
             while (cells.Count < totalCount)
             {
                 GameObject c = Instantiate(prefabSource);
+                c.name = prefabSource.name + cells.Count;
                 c.transform.SetParent(content, false);
                 c.SetActive(true);
                 cells.Add(c);

@@ -1,5 +1,4 @@
 // Small replacement of the PlatformerPro framework: Enemy, its movements and its AI.
-using System;
 using UnityEngine;
 
 namespace PlatformerPro

@@ -1,0 +1,75 @@
+using System;
+using System.Linq;
+using PlatformerPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+/// <summary>Fight scene started directly (level 0 through TestSuite): the joystick and the fire button drive the player.</summary>
+public class FightMoveTests : GameTest
+{
+    const string Stick = "Canvas/Prefab_MobielInput/joystick", Fire = "Canvas/Prefab_MobielInput/fire";
+    static Transform player => StageManager.Instance.playerObj.transform;
+    static Character body => player.GetComponent<Character>();
+
+    /// <summary>Level 0 with its enemies held still (as the pause view holds them), so only the player moves.</summary>
+    static void StartFight()
+    {
+        Play("fight_scene", 1);
+        foreach (CharacterManager e in StageManager.Instance.enemyTeamList) e.GetComponent<MayhemEnemy>().enabled = false;
+        Program.Wait(0.5f);
+    }
+
+    /// <summary>Holds the stick at (dx,dy) for the given seconds and returns the highest y reached.</summary>
+    static float Hold(float dx, float dy, float seconds)
+    {
+        Program.Drag(Stick, dx, dy, false);
+        float top = player.position.y;
+        for (int i = 0; i < seconds * 60; i++) { PlayerLoop.Step(); top = Math.Max(top, player.position.y); }
+        Program.Release(Stick);
+        return top;
+    }
+
+    [Fact]
+    public void StickMovesAndJumpsAndFireButtonShoots()
+    {
+        StartFight();
+        float x0 = player.position.x;
+        Hold(100, 0, 1);
+        Assert.True(player.position.x > x0 + 3, "moved right: " + x0 + " -> " + player.position.x);
+        float x1 = player.position.x;
+        Program.Wait(1);
+        Assert.Equal(x1, player.position.x, 3);
+        Assert.True(body.Grounded);
+
+        float y0 = player.position.y;
+        float jump = Hold(0, 100, 0.3f);
+        while (body.Velocity.y > 0) PlayerLoop.Step();
+        float doubleJump = Hold(0, 100, 0.3f);
+        Program.Wait(1.5f);
+        Assert.InRange(jump - y0, 1.5f, 2.5f);
+        Assert.True(doubleJump > jump + 1.5f, "double jump from " + jump + " to " + doubleJump);
+        Assert.True(body.Grounded && player.position.y >= y0, "landed at " + player.position.y);
+
+        Program.Pointer(Fire, (IPointerDownHandler h, PointerEventData e) => h.OnPointerDown(e));
+        Program.Wait(0.4f);
+        Program.Pointer(Fire, (IPointerUpHandler h, PointerEventData e) => h.OnPointerUp(e));
+        Bullet[] flying = UnityEngine.Object.FindObjectsOfType<Bullet>().Where(b => b.RigidBody2D.velocity.x > 0).ToArray();
+        Assert.NotEmpty(flying);
+        Assert.All(flying, b => Assert.True(b.transform.position.x > player.position.x + 1));
+        Program.Wait(1);
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<Bullet>());
+    }
+
+    [Fact]
+    public void WalkingOffTheStageCostsALifeAndRespawns()
+    {
+        StartFight();
+        Hold(-100, 0, 3);
+        Assert.True(player.position.y < 0, "fell off at " + player.position);
+        Program.Wait(4);
+        Assert.Equal(2, player.GetComponent<CharacterManager>().LifeCount);
+        Assert.Equal("2", GameObject.Find("Canvas/UIRoot/FightSceneView/cards").transform.GetChild(0).Find("PlayerInfo/lives/Text").GetComponent<UnityEngine.UI.Text>().text);
+        Assert.True(body.Grounded && player.position.y >= 0 && player.position.x > -12, "respawned at " + player.position);
+    }
+}
