@@ -72,6 +72,7 @@ namespace QuavaVan
             cliamButton.onClick.AddListener(delegate ()
               {
                   AudioManager.Instance.PlayTone(ToneType.ButtonClick);
+                  cliamButton.onClick.RemoveAllListeners();
                   // Coins are added on every claim, whatever else is shown.
                   DataCenter.Instance.CurrentProfile.CoinCount += rewardCoinCount;//加金币        
                   // rewardDecorateId is an index into the category array that was found, not an

@@ -69,12 +69,15 @@ namespace UnityEngine
             return AllComponents<Component>().Where(c => c.gameObject.activeInHierarchy).OfType<T>().ToArray();
         }
 
-        /// <summary>Live scene components (not prefab assets), in creation order.</summary>
+        static readonly Dictionary<Type, Array> byType = new Dictionary<Type, Array>();
+        static int cachedVersion = -1;
+        /// <summary>Live scene components (not prefab assets), in hierarchy order; cached until the scene changes.</summary>
         internal static IEnumerable<T> AllComponents<T>() where T : Component
         {
-            foreach (GameObject g in GameObject.SceneObjects())
-                foreach (Component c in g.components.ToArray())
-                    if (c is T t && !c.destroyed) yield return t;
+            if (cachedVersion != GameObject.version) { byType.Clear(); cachedVersion = GameObject.version; }
+            if (!byType.TryGetValue(typeof(T), out Array list))
+                byType[typeof(T)] = list = GameObject.SceneObjects().SelectMany(g => g.components).OfType<T>().ToArray();
+            return ((T[])list).Where(c => !c.destroyed);
         }
     }
 
@@ -102,7 +105,7 @@ namespace UnityEngine
             Transform tr = (Transform)Activator.CreateInstance(transformType, true);
             tr.go = this;
             components.Add(tr);
-            if (!asset) { roots.Add(this); activeCache = true; }
+            if (!asset) { roots.Add(this); activeCache = true; version++; }
         }
 
         public override string name { get => m_Name; set => m_Name = value; }
@@ -143,6 +146,7 @@ namespace UnityEngine
                 Transform tr = (Transform)Activator.CreateInstance(type, true);
                 tr.CopyFrom(transform);
                 components[0] = tr;
+                version++;
                 return tr;
             }
             Component c = (Component)Activator.CreateInstance(type, true);
@@ -150,13 +154,14 @@ namespace UnityEngine
             if (c is MonoBehaviour mb && activeInHierarchy) mb.Activate();
             return c;
         }
-        internal void Attach(Component c) { c.go = this; components.Add(c); }
+        internal void Attach(Component c) { c.go = this; components.Add(c); version++; }
 
         internal void RemoveComponent(Component c)
         {
             if (c is MonoBehaviour mb && activeInHierarchy) { mb.Deactivate(); mb.Send("OnDestroy"); }
             components.Remove(c);
             c.destroyed = true;
+            version++;
         }
 
         internal void DestroyTree()
@@ -168,6 +173,7 @@ namespace UnityEngine
             transform.SetParentRaw(null);
             roots.Remove(this);
             destroyed = true;
+            version++;
             foreach (Component c in components) { c.destroyed = true; (c as MonoBehaviour)?.StopEverything(); }
         }
 
@@ -203,11 +209,20 @@ namespace UnityEngine
                 if (c is MonoBehaviour mb) mb.Send(methodName, value);
         }
 
+        /// <summary>Counts changes to the scene's objects and components (the component cache follows it).</summary>
+        internal static int version;
+
         /// <summary>Every live scene object, depth first from the roots.</summary>
-        internal static IEnumerable<GameObject> SceneObjects()
+        internal static List<GameObject> SceneObjects()
         {
-            foreach (GameObject r in roots.ToArray())
-                foreach (GameObject g in r.SelfAndDescendants()) yield return g;
+            var list = new List<GameObject>();
+            foreach (GameObject r in roots.ToArray()) r.AddTree(list);
+            return list;
+        }
+        void AddTree(List<GameObject> list)
+        {
+            list.Add(this);
+            foreach (Transform child in transform.children) child.gameObject.AddTree(list);
         }
         internal IEnumerable<GameObject> SelfAndDescendants()
         {
@@ -441,6 +456,7 @@ namespace UnityEngine
         }
         internal void SetParentRaw(Transform p)
         {
+            GameObject.version++;
             parentT?.children.Remove(this);
             GameObject.roots.Remove(go);
             parentT = p;
