@@ -14,6 +14,7 @@ public abstract class GameTest : IDisposable
     protected GameTest()
     {
         Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
+        UnityEngine.Random.InitState(0);
         Restart();
     }
 
