@@ -466,10 +466,11 @@ public class CharacterManager : MonoBehaviour {
             currentPropsType = type;
             // A repeat pickup while the same power-up runs only adds its duration to the remaining
             // time, for example 3 seconds left plus a 10 second config gives 13, and no second
-            // coroutine starts.
+            // coroutine starts; a repeat AddLife still gives its life.
             if (propsTimeArray[(int)type]>0)
             {
                 propsTimeArray[(int)type] += ActiveTime;
+                if (type == PowerUpPropsType.AddLife) LifeCount++;
                 return;
             }
             switch (type)
@@ -545,9 +546,9 @@ public class CharacterManager : MonoBehaviour {
                     break;
 
                 case PowerUpPropsType.Transparent:
-                    // Saves the physics layer name, not the current sorting layer, and drawing on
-                    // "Background" puts the fighter behind the others until the drop restores it.
-                    lastSortingLayerName = LayerMask.LayerToName(gameObject.layer);
+                    // Drawing on "Background" puts the fighter behind the others until the drop
+                    // restores the saved sorting layer.
+                    lastSortingLayerName = SortingLayerName;
                     SortingLayerName = "Background";
                     characterSprites = transform.GetComponentsInChildren<SpriteRenderer>(true);
                     foreach (SpriteRenderer sr in characterSprites)

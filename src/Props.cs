@@ -109,11 +109,11 @@ public class Props : MonoBehaviour {
 					Destroy(gameObject);
 				}
 			}
-		} else {
+		} else if (other.gameObject.GetComponentInParent<CharacterManager>() != null) {
 			EffectManager.Instance.PlayEffect(EffectType.Disappear, transform.position, Quaternion.identity);
 			QuameVik.AudioManager.Instance.PlayTone(QuameVik.ToneType.collectPowerUp);
 			DoCollect(other);
-			DataCenter.Instance.GameStatistic.Props++;
+			if (otherLayer == 10) DataCenter.Instance.GameStatistic.Props++;
 		}
 	}
 

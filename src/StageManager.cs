@@ -414,8 +414,6 @@ public class StageManager : MonoBehaviour
             //镜头震动
             CameraMove.Instance.SetCameraMode(CameraModel.Shake, null);
         }
-        // Reset before the wait so the outcome is judged again after the one-second delay.
-        hasJudged = false;
         yield return new WaitForSeconds(1);
         //普通关卡
         if (DataCenter.Instance.CurrentMapData.levelMod == LevelMod.Normal ||

@@ -65,15 +65,15 @@ namespace QuavaVan {
                 if (DataCenter.Instance.CurrentMapData.levelMod == LevelMod.Bonus
                     || DataCenter.Instance.CurrentMapData.levelMod == LevelMod.Target)
                 {
-                    // Timed modes restart their clock; other modes resume the fight scene.
+                    // Timed modes restart their clock and free the fighters; others resume the fight.
                     FightSceneView.Instance.ReStartTime();
+                    StageManager.Instance.EnableCharacterMovement();
                 }
                 else
                 {
                     StageManager.Instance.ResumeFightScene();
                 }
-                Destroy(base.gameObject);
-                Destroy(mask.gameObject);
+                Singleton<ContextManager>.Instance.Pop();
             });
 
             closeButton.onClick.AddListener(() => {

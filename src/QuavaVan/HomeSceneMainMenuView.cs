@@ -62,6 +62,7 @@ namespace QuavaVan
             }
             if (VictoryView.watchAdsFreeChest)
             {
+                VictoryView.watchAdsFreeChest = false;
                 Singleton<ContextManager>.Instance.Push(new FreeChestContext());
             }
         }

@@ -164,6 +164,15 @@ namespace UnityEngine
             version++;
         }
 
+        /// <summary>OnDisable for the whole tree, as a scene unload does before any OnDestroy.</summary>
+        internal void DeactivateTree()
+        {
+            if (!activeCache) return;
+            activeCache = false;
+            foreach (Component c in components.ToArray()) (c as MonoBehaviour)?.Deactivate();
+            foreach (Transform child in transform.children.ToArray()) child.gameObject.DeactivateTree();
+        }
+
         internal void DestroyTree()
         {
             if (destroyed) return;

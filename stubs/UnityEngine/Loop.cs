@@ -65,7 +65,9 @@ namespace UnityEngine
         {
             string scene = pendingScene;
             pendingScene = null;
-            foreach (GameObject r in GameObject.roots.ToArray().Reverse()) if (!r.keepOnLoad) r.DestroyTree();
+            GameObject[] old = GameObject.roots.Where(r => !r.keepOnLoad).Reverse().ToArray();
+            foreach (GameObject r in old) r.DeactivateTree();
+            foreach (GameObject r in old) r.DestroyTree();
             destroys.Clear();
             SceneManagement.SceneManager.active = scene;
             SceneBuilder?.Invoke(scene);
@@ -74,7 +76,9 @@ namespace UnityEngine
         /// <summary>For tests: destroys every object and starts the clock again.</summary>
         public static void Reset()
         {
-            foreach (GameObject r in GameObject.roots.ToArray().Reverse()) r.DestroyTree();
+            GameObject[] all = GameObject.roots.ToArray().Reverse().ToArray();
+            foreach (GameObject r in all) r.DeactivateTree();
+            foreach (GameObject r in all) r.DestroyTree();
             destroys.Clear();
             pendingScene = null;
             Time.Reset();
