@@ -36,12 +36,14 @@ public class ModeTests : GameTest
         Program.Wait(0.1f);
     }
 
+    static int Stock(PowerUpPropsType t) => DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)t].count;
     static int Achievement(AchievementType t) => DataCenter.Instance.GameData.achievementArray[(int)t].count;
 
     [Fact]
     public void BossLevelIsWonAndCountsTheBossKill()
     {
         StartLevel(6);
+        // Nine boss kills earlier in this session: the tenth also gives DemonHunter.
         DataCenter.Instance.GameStatistic.KillBoss = 9;
         CharacterManager boss = Assert.Single(StageManager.Instance.enemyTeamList);
         Assert.True(boss.IsBoss);
@@ -60,8 +62,6 @@ public class ModeTests : GameTest
         Assert.Equal(1, Achievement(AchievementType.DemonHunter));
         Assert.Equal(8, DataCenter.Instance.CurrentProfile.currentLevelId);
     }
-
-    static int Stock(PowerUpPropsType t) => DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)t].count;
 
     [Fact]
     public void BonusBoxesFillTheStockAndTheClockClearsTheLevel()
@@ -215,6 +215,6 @@ public class ModeTests : GameTest
 
         Restart();
         Play("start_scene");
-        Assert.All(config.powerUpPropsArray, c => Assert.Equal(0, c.count));
+        for (int i = 0; i < 7; i++) Assert.Equal(0, Stock((PowerUpPropsType)i));
     }
 }
