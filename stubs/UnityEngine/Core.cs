@@ -233,11 +233,12 @@ namespace UnityEngine
             list.Add(this);
             foreach (Transform child in transform.children) child.gameObject.AddTree(list);
         }
-        internal IEnumerable<GameObject> SelfAndDescendants()
+        /// <summary>This object and everything under it, depth first.</summary>
+        internal List<GameObject> SelfAndDescendants()
         {
-            yield return this;
-            foreach (Transform child in transform.children.ToArray())
-                foreach (GameObject g in child.gameObject.SelfAndDescendants()) yield return g;
+            var list = new List<GameObject>();
+            AddTree(list);
+            return list;
         }
 
         public static GameObject Find(string name)
