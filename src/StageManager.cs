@@ -458,9 +458,11 @@ public class StageManager : MonoBehaviour
                             break;
                         }
                     }
-                    // The level is advanced before the victory coroutine starts.
-                    if (isMissonComplete && !hasJudged)
+                    // The level is advanced before the victory coroutine starts. A result already
+                    // given (the fail popup) holds the win until a revive clears hasJudged.
+                    if (isMissonComplete)
                     {
+                        while (hasJudged) yield return null;
                         AddCurrentLevel();
                         StartCoroutine(MissonComplete());
                         //通关成就

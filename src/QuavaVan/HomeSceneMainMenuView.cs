@@ -140,6 +140,9 @@ namespace QuavaVan
         public void GamePassTipsCallBack()
         {
             AudioManager.Instance.PlayTone(ToneType.ButtonClick);
+            // Opens the current door's level, as a tap on that door does.
+            DataCenter.Instance.CurrentProfile.CurrentFightLevel = DataCenter.Instance.CurrentProfile.currentLevelId;
+            DataCenter.Instance.InitMapData(DataCenter.Instance.CurrentProfile.currentLevelId - 1);
             Singleton<ContextManager>.Instance.Push(new GamePassTipsContext());
         }
 

@@ -10,14 +10,13 @@ public class BriefingTests : GameTest
     static string Text(string path) => GameObject.Find(path).GetComponent<Text>().text;
     static int Count(PowerUpPropsType t) => DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)t].count;
 
-    /// <summary>Home with the given coins, then level 1's briefing as a door tap opens it (map data first).</summary>
+    /// <summary>Home with the given coins, then the main menu's Start: the current door's briefing.</summary>
     static void OpenBriefing(int coins)
     {
         Play("start_scene");
         Click("Canvas/UIRoot/StartSceneView");
         Program.Wait(1);
         DataCenter.Instance.CurrentProfile.CoinCount = coins;
-        DataCenter.Instance.InitMapData(0);
         Click("Canvas/UIRoot/HomeSceneMainMenuView/play");
         Program.Wait(0.1f);
     }
@@ -26,10 +25,10 @@ public class BriefingTests : GameTest
     public void CoinsBuyAPowerUpAndStartLoadsTheFight()
     {
         OpenBriefing(120);
-        MapData map = DataCenter.Instance.CurrentMapData;
-        Assert.Equal(map.enemyAmount + "", Text(Tips + "normal/num"));
-        Assert.Equal(map.lifeLimit + "", Text(Tips + "life/num"));
+        Assert.Equal("1", Text(Tips + "normal/num"));
+        Assert.Equal("3", Text(Tips + "life/num"));
         Assert.Null(GameObject.Find(Tips + "time"));
+        Assert.Equal(1, DataCenter.Instance.CurrentProfile.CurrentFightLevel);
         Assert.Equal("0", Text(Tips + "props/speedup/num"));
         Click(Tips + "props/speedup/add");
         Program.Wait(0.1f);
@@ -45,6 +44,12 @@ public class BriefingTests : GameTest
         Play("start_scene");
         Assert.Equal(70, DataCenter.Instance.CurrentProfile.CoinCount);
         Assert.Equal(1, Count(PowerUpPropsType.SpeedUp));
+
+        DataCenter.Instance.CurrentProfile.currentLevelId = 3;
+        Restart();
+        OpenBriefing(70);
+        Assert.Equal("2", Text(Tips + "normal/num"));
+        Assert.NotNull(GameObject.Find(Tips + "boom"));
     }
 
     [Fact]

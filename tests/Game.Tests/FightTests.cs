@@ -102,6 +102,28 @@ public class FightTests : GameTest
     }
 
     [Fact]
+    public void ARevivedPlayerWinsWhenTheLastEnemyFellWithIt()
+    {
+        Level1();
+        Enemy.GetComponent<MayhemEnemy>().enabled = false;
+        while (Player.LifeCount > 1) Fall(Player);
+        while (Enemy.LifeCount > 1) Fall(Enemy);
+        // The player's last fall is judged first (fail), the enemy's a moment later.
+        Player.transform.position = new Vector3(0, -20, 0);
+        Program.Wait(1);
+        Fall(Enemy);
+        Assert.NotNull(GameObject.Find(UI + "FailPopupView"));
+        Click(UI + "FailPopupView/ads");
+        Program.Wait(1.2f);
+        Assert.Equal("100", Text(Victory + "coin/num"));
+
+        Restart();
+        Play("start_scene");
+        Assert.Equal(100, DataCenter.Instance.CurrentProfile.CoinCount);
+        Assert.Equal(2, DataCenter.Instance.CurrentProfile.currentLevelId);
+    }
+
+    [Fact]
     public void PauseStopsFightersSwitchesMusicAndSoundAndGoesHome()
     {
         Level1();
