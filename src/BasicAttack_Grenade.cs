@@ -62,5 +62,11 @@ public class BasicAttack_Grenade : BasicAttacks
     protected override void ConsumeAmmo(BasicAttackData attackData)
     {
         grenadeCount--;
+        // Only the player's own grenades count (Bomberman), as its shots count in GunManager.
+        CharacterManager characterManager = GetComponentInParent<CharacterManager>();
+        if (characterManager.CharacterType == CharacterType.Player && characterManager.TeamListIndex == 0)
+        {
+            DataCenter.Instance.GameStatistic.Bombs++;
+        }
     }
 }

@@ -156,7 +156,7 @@ namespace UnityEngine
         public static float Clamp01(float v) => Clamp(v, 0, 1);
     }
 
-    /// <summary>Random numbers from one static generator (fixed seed unless InitState is called).</summary>
+    /// <summary>Random numbers from one static generator (seeded from the clock on each run unless InitState is called).</summary>
     public static class Random
     {
         static System.Random rng = new System.Random();

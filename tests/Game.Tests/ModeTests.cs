@@ -138,6 +138,23 @@ public class ModeTests : GameTest
         Program.Wait(2);
         Assert.Empty(UnityEngine.Object.FindObjectsOfType<PlatformerPro.GrenadeProjectile>());
         Assert.True(enemy.transform.position.x > 8, "pushed to " + enemy.transform.position);
+
+        // Three grenades of the player's count for Bomberman, shown and saved after going home.
+        for (int i = 0; i < 2; i++)
+        {
+            Program.Pointer(Grenade, (IPointerDownHandler h, PointerEventData e) => h.OnPointerDown(e));
+            Program.Wait(0.1f);
+            Program.Pointer(Grenade, (IPointerUpHandler h, PointerEventData e) => h.OnPointerUp(e));
+            Program.Wait(1);
+        }
+        Click("Canvas/UIRoot/FightSceneView/pause");
+        Click("Canvas/UIRoot/PauseView/home");
+        Program.Wait(1);
+        Click("Canvas/UIRoot/HomeSceneMainMenuView/achievement");
+        Assert.Equal("3", GameObject.Find("Canvas/UIRoot/AchievementPopupView/list").transform.GetChild((int)AchievementType.Bomberman).Find("Image/Text").GetComponent<UnityEngine.UI.Text>().text);
+        Restart();
+        Play("start_scene");
+        Assert.Equal(3, Achievement(AchievementType.Bomberman));
     }
 
     static string Gun => ((AnimatorOverrideController)player.GetComponentInChildren<GunItem>().GetComponent<Animator>().runtimeAnimatorController)["shoot"].name;
