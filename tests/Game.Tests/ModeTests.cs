@@ -200,8 +200,10 @@ public class ModeTests : GameTest
         var ground = player.GetComponent<PlatformerPro.GroundMovement_MultiIdle>();
         var air = player.GetComponent<PlatformerPro.AirMovement_DoubleJump>();
         SpriteRenderer trunk = player.transform.Find("character/trunk").GetComponent<SpriteRenderer>();
-        float speed = ground.speed;
+        float speed = ground.speed, scale = player.transform.localScale.x;
         int lives = player.LifeCount;
+        Transform body = player.transform.Find("character");
+        Vector3 stood = body.position;
         const string Hud = "Canvas/UIRoot/FightSceneView/powerups/";
         string[] buttons = { "speedup", "jetpack", "shield", "addlife", "minimize", "threejump", "transparent" };
         foreach (string b in buttons) Click(Hud + b);
@@ -209,7 +211,8 @@ public class ModeTests : GameTest
         Assert.True(player.ActiveJetpack);
         Assert.NotNull(player.transform.Find("shield(Clone)"));
         Assert.Equal(lives + 1, player.LifeCount);
-        Assert.Equal(0.7f, player.transform.localScale.x, 3);
+        Assert.Equal(0.7f * scale, player.transform.localScale.x, 5);
+        Assert.True(Vector3.Distance(stood, body.position) < 0.5f, "minimized body at " + body.position);
         Assert.Equal(3, air.maxDoubleJumpCount);
         Assert.Equal("Background", trunk.sortingLayerName);
         foreach (string b in buttons)
@@ -225,7 +228,8 @@ public class ModeTests : GameTest
         Assert.Equal(speed, ground.speed);
         Assert.False(player.ActiveJetpack);
         Assert.Null(player.transform.Find("shield(Clone)"));
-        Assert.Equal(1f, player.transform.localScale.x, 3);
+        Assert.Equal(scale, player.transform.localScale.x, 5);
+        Assert.Equal(Vector3.zero, body.localPosition);
         Assert.Equal(2, air.maxDoubleJumpCount);
         Assert.Equal("Player0", trunk.sortingLayerName);
         foreach (string b in buttons) Assert.True(Program.Click(Hud + b));
