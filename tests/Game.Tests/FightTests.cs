@@ -42,6 +42,15 @@ public class FightTests : GameTest
         Program.Wait(1.2f);
     }
 
+    /// <summary>After a restart, level 1's coins and the open door 2 are still there.</summary>
+    static void WinIsSaved()
+    {
+        Restart();
+        Play("start_scene");
+        Assert.Equal(100, DataCenter.Instance.CurrentProfile.CoinCount);
+        Assert.Equal(2, DataCenter.Instance.CurrentProfile.currentLevelId);
+    }
+
     [Fact]
     public void FallsCostLivesAndTheLastKillWinsCoinsAndTheNextDoor()
     {
@@ -69,10 +78,7 @@ public class FightTests : GameTest
         MapDoorItem door2 = Object.FindObjectsOfType<MapDoorItem>().First(d => d.leveNumber == 2);
         Assert.Same(DataCenter.Instance.GameData.homeSceneInfoObject.normalDoorSprites[1], door2.protalMain.sprite);
 
-        Restart();
-        Play("start_scene");
-        Assert.Equal(100, DataCenter.Instance.CurrentProfile.CoinCount);
-        Assert.Equal(2, DataCenter.Instance.CurrentProfile.currentLevelId);
+        WinIsSaved();
     }
 
     [Fact]
@@ -117,10 +123,7 @@ public class FightTests : GameTest
         Program.Wait(1.2f);
         Assert.Equal("100", Text(Victory + "coin/num"));
 
-        Restart();
-        Play("start_scene");
-        Assert.Equal(100, DataCenter.Instance.CurrentProfile.CoinCount);
-        Assert.Equal(2, DataCenter.Instance.CurrentProfile.currentLevelId);
+        WinIsSaved();
     }
 
     [Fact]
