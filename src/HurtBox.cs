@@ -48,9 +48,10 @@ public class HurtBox : MonoBehaviour, PlatformerPro.IHurtable
         }
         else
         {
-            // Any collider without a Bullet component is treated as a ThrowGun.
+            // Any other collider hurts only when it is a thrown gun or grenade (ThrowGun).
             ThrowGun throwGun = col.gameObject.GetComponent<ThrowGun>();
-            characterManager.OnBulletHit(throwGun.damage, throwGun.direction);
+            if (throwGun != null)
+                characterManager.OnBulletHit(throwGun.damage, throwGun.direction);
         }
     }
 }
