@@ -33,7 +33,7 @@ public class CameraMove : MonoBehaviour {
         Instance = this;
     }
 
-    void Destroy()
+    void OnDestroy()
     {
         Instance = null;
     }
@@ -70,20 +70,20 @@ public class CameraMove : MonoBehaviour {
 
                 if (shakeTime>0)
                 {
-                    // The offset is added and never removed, so each shake frame drifts the camera
-                    // further; shakeStartPosition is recorded but not used to return.
+                    // Each frame's offset is taken from the position where the shake started, so
+                    // the offsets do not add up.
                     shakeShift = UnityEngine.Random.insideUnitSphere * cameraShakeConfig.shakeAmount;
-                    transform.position += shakeShift;
+                    transform.position = shakeStartPosition + shakeShift;
                     // decreaseFactor scales how fast the timer drains; 1 gives real seconds, 2
                     // halves the duration.
                     shakeTime -= Time.deltaTime * cameraShakeConfig.decreaseFactor;
                 }
                 else
                 {
-                    // The camera stays in Shake mode after the timer ends and no longer follows
-                    // the target until SetCameraMode is called again.
+                    // When the timer ends the camera follows its target again.
                     shakeTime = 0;
                     shakeShift = Vector3.zero;
+                    cameraMode = CameraModel.MoveWithPlayer;
                 }
                 BackGroundManager.Instance.LayerScaleAndMove(transform.position);
                 break;

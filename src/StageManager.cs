@@ -191,9 +191,8 @@ public class StageManager : MonoBehaviour
     {
         //Player Prefab ---> Character
         GameObject playerPrefab = Resources.Load("Prefab/Character/character") as GameObject;
-        // This local hides the playerObj field, so CameraShake and ResumeFightScene still see the
-        // field unset in this mode.
-        GameObject playerObj = GameObject.Instantiate(playerPrefab, PlatformData.Instance.GetRandomPosition(CharacterType.Player), Quaternion.identity);
+        // Set on the playerObj field, which CameraShake and ResumeFightScene read.
+        playerObj = GameObject.Instantiate(playerPrefab, PlatformData.Instance.GetRandomPosition(CharacterType.Player), Quaternion.identity);
         CharacterManager playercm = playerObj.GetComponent<CharacterManager>();
         playercm.Init(CharacterType.Player, 0, mapdata.lifeLimit);
 
@@ -263,7 +262,7 @@ public class StageManager : MonoBehaviour
     {
         //Player Prefab ---> Character
         GameObject playerPrefab = Resources.Load("Prefab/Character/character") as GameObject;
-        GameObject playerObj = GameObject.Instantiate(playerPrefab, PlatformData.Instance.GetRandomPosition(CharacterType.Player), Quaternion.identity);
+        playerObj = GameObject.Instantiate(playerPrefab, PlatformData.Instance.GetRandomPosition(CharacterType.Player), Quaternion.identity);
         CharacterManager playercm = playerObj.GetComponent<CharacterManager>();
         playercm.Init(CharacterType.Player, 0, mapdata.lifeLimit);
 
@@ -298,15 +297,14 @@ public class StageManager : MonoBehaviour
             {
                 for (int i = 0; i < positionList.Count; i++)
                 {
-                    // Range(0,100) yields 0..99 and the test is <=, so a rate of 0 still gives 1%
-                    // and a rate of 99 or more gives 100%.
-                    bool hasPowerUp = UnityEngine.Random.Range(0, 100) <= limit ? true : false;
+                    // Range(0,100) yields 0..99 and the test is <, so the rate is the percentage:
+                    // 0 gives none and 100 gives every box. With no power-up flag set no box has
+                    // one.
+                    bool hasPowerUp = powerUpTypeArray.Count > 0 && UnityEngine.Random.Range(0, 100) < limit ? true : false;
                     GameObject prop = GameObject.Instantiate(prefab) as GameObject;
                     BonusProps bonusProp = prop.GetComponent<BonusProps>();
                     if (hasPowerUp)
                     {
-                        // If the rate passes but no power-up flag is set, indexing the empty list
-                        // throws.
                         bonusProp.Init(propsList,
                             powerUpTypeArray[UnityEngine.Random.Range(0, powerUpTypeArray.Count)]);
                     }

@@ -438,9 +438,10 @@ namespace QuavaVan
                 addlifeNumText.text = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[3].count + string.Empty;
                 DataCenter.Instance.ChangePropsCount(ObjectType.PowerUpProps, PowerUpPropsType.AddLife, powerUpPropsAddLife.count);
                 // Add life changes the player's lives at once, so card 0 is refreshed here as well
-                // as through lifeCountChange.
-                characterList[0].transform.Find("PlayerInfo/lives/Text").GetComponent<Text>().text =
-                    StageManager.Instance.playerTeamList[0].LifeCount + string.Empty;
+                // as through lifeCountChange. A lone fighter in a timed level has no card.
+                if (characterList.Count > 0)
+                    characterList[0].transform.Find("PlayerInfo/lives/Text").GetComponent<Text>().text =
+                        StageManager.Instance.playerTeamList[0].LifeCount + string.Empty;
                 DataCenter.Instance.GameStatistic.Props++;
             });
             // The same spend flow as add life, without the lives refresh. The same pattern follows

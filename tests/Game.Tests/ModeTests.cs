@@ -97,7 +97,26 @@ public class ModeTests : GameTest
     [Fact]
     public void HittingEveryTargetWins()
     {
-        StartLevel(7);
+        StartLevel(7, 1);
+        var errors = new List<string>();
+        Action<string> log = l => { if (l.StartsWith("Exception")) errors.Add(l); };
+        Debug.Logged += log;
+        // A grenade's blast shakes the camera, which then follows the pushed player again.
+        const string Grenade = "Canvas/Prefab_MobielInput/grenade";
+        Program.Pointer(Grenade, (IPointerDownHandler h, PointerEventData e) => h.OnPointerDown(e));
+        Program.Wait(0.1f);
+        Program.Pointer(Grenade, (IPointerUpHandler h, PointerEventData e) => h.OnPointerUp(e));
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<PlatformerPro.GrenadeProjectile>());
+        while (UnityEngine.Object.FindObjectsOfType<PlatformerPro.GrenadeProjectile>().Length > 0) PlayerLoop.Step();
+        Program.Wait(0.6f);
+        Assert.Equal(player.transform.position.x, Camera.main.transform.position.x, 0.5f);
+        Program.Wait(0.6f);
+        // Add life works with no fighter card.
+        Click("Canvas/UIRoot/FightSceneView/powerups/addlife");
+        Assert.Equal(4, player.LifeCount);
+        Assert.Equal(1, DataCenter.Instance.GameStatistic.Props);
+        Debug.Logged -= log;
+        Assert.Empty(errors);
         foreach (int wave in new[] { 4, 4, 2 })
         {
             Target[] targets = UnityEngine.Object.FindObjectsOfType<Target>();
