@@ -521,7 +521,8 @@ public class CharacterManager : MonoBehaviour {
                     if (characterType == CharacterType.Player)
                     {
                         // Stores the speed before doubling so the drop restores it; a weight
-                        // change during the boost recomputes speed and the boost is lost.
+                        // change during the boost recomputes speed (and lastSpeed) and the boost
+                        // is lost.
                         lastSpeed = transform.GetComponent<GroundMovement_MultiIdle>().speed;
                         transform.GetComponent<GroundMovement_MultiIdle>().speed= lastSpeed *2;
                     }
@@ -575,7 +576,7 @@ public class CharacterManager : MonoBehaviour {
             {
                 yield return new WaitForSeconds(1f);
                 propsTimeArray[(int)type]--;
-                if (propsTimeArray[(int)type] < 0)
+                if (propsTimeArray[(int)type] <= 0)
                 {
                     propsTimeArray[(int)type] = 0;
                     break;
@@ -678,11 +679,13 @@ public class CharacterManager : MonoBehaviour {
             if (characterType == CharacterType.Player)
             {
                 transform.GetComponent<GroundMovement_MultiIdle>().speed = Mathf.Clamp((2 - weight / 20) * 3, 2, 6f);
+                lastSpeed = transform.GetComponent<GroundMovement_MultiIdle>().speed;
                 transform.GetComponent<AirMovement_DoubleJump>().airSpeed = Mathf.Clamp((2 - weight / 20) * 3, 2, 6f);
             }
             else
             {
                 transform.GetComponent<EnemyGroundMovement>().speed = Mathf.Clamp((2 - weight / 20) * 3, 1, 5f);
+                lastSpeed = transform.GetComponent<EnemyGroundMovement>().speed;
                 transform.GetComponent<EnemyAirMovement>().speed = Mathf.Clamp((2 - weight / 20) * 3, 1, 5f);
             }
 

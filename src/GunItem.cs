@@ -16,6 +16,8 @@ public class GunItem : MonoBehaviour {
     public void Init(int id , bool isBoss = false)
     {
         gunId = id;
+        // The thrown copy shows the gun's own picture, as GunManager's thrown gun does.
+        gunSprite = DataCenter.Instance.GameData.gunInfoArray[gunId].profileSprite;
         AnimatorOverrideController originController = Resources.Load<AnimatorOverrideController>("Animation/Gun/GUN_OVERRIDE");
         // A copy of the controller is made so that per-gun overrides do not change the shared
         // asset.
@@ -48,8 +50,6 @@ public class GunItem : MonoBehaviour {
         GameObject projectileObject = new GameObject();
         projectileObject.layer = LayerMask.NameToLayer("CharacterProjectile");
         SpriteRenderer sptR = projectileObject.AddComponent<SpriteRenderer>();
-        // gunSprite is never assigned in this class, so the thrown object may render with no
-        // sprite.
         sptR.sprite = gunSprite;
         sptR.sortingLayerName = "GunOff";
 
@@ -78,8 +78,8 @@ public class GunItem : MonoBehaviour {
             // When the character has no facing yet (0), the throw defaults to the right.
             Vector2 direction = new Vector2(character.LastFacedDirection != 0 ? character.LastFacedDirection : 1, 0);
             projectile.Fire(throwHurt, PlatformerPro.DamageType.PHYSICAL, direction, character);
-            // The extra force is always (10,10) toward the upper right, whatever the facing.
-            projectileObject.GetComponent<Rigidbody2D>().AddForceAtPosition(new Vector2(10, 10), new Vector2(0, 1));
+            // The extra force points up and forward, in the facing direction.
+            projectileObject.GetComponent<Rigidbody2D>().AddForceAtPosition(new Vector2(10 * direction.x, 10), new Vector2(0, 1));
         }
 
         if (projectile != null && projectileObject!=null)

@@ -259,7 +259,7 @@ public class GunManager : MonoBehaviour
         }
         // Stopping every coroutine here also cancels a pending Reload, ThrowGun or ShootBullet
         // from the old gun, so they cannot act on the new gun's state. ThrowGun calls this itself,
-        // so its own wait and Destroy of the thrown object stop too.
+        // after giving the thrown object a timed Destroy.
         StopAllCoroutines();
         GameObject gunPrefab = DataCenter.Instance.GameData.gunInfoArray[gunId].gunPrefab;
         if (gunPrefab == null)
@@ -434,15 +434,14 @@ public class GunManager : MonoBehaviour
         Vector2 direction = new Vector2(lastFaceDirection != 0 ? lastFaceDirection : 1, 0);
         // Launch velocity is (facing, 1) * 10, up and forward at 45 degrees.
         rgd2d.velocity = (new Vector2(0, 1)+direction * 1) * 10;
-        go.GetComponent<Rigidbody2D>().AddForceAtPosition(new Vector2(10, 10), new Vector2(0, 1));
+        go.GetComponent<Rigidbody2D>().AddForceAtPosition(new Vector2(10 * direction.x, 10), new Vector2(0, 1));
         rgd2d.bodyType = RigidbodyType2D.Dynamic;
         rgd2d.gravityScale = 3;
 
+        // The thrown object removes itself after 5 seconds. The timed Destroy is set before
+        // CreateGun, which stops every coroutine here, this one included.
+        Destroy(go, 5f);
         CreateGun();
-        // The thrown object removes itself after 5 seconds, unless CreateGun runs again first and
-        // stops this coroutine.
-        yield return new WaitForSeconds(5f);
-        Destroy(go);
     }
 
     protected void CartridgeOff()

@@ -212,7 +212,8 @@ public class ModeTests : GameTest
         player.transform.position = safe;
         Assert.Equal(type, player.currentPropsType);
         Assert.Equal(1, DataCenter.Instance.GameStatistic.Props);
-        Program.Wait(config.powerUpPropsArray[(int)type].activeTime + 1.5f);
+        // Over by then, so the same power-up from the HUD below starts afresh.
+        Program.Wait(config.powerUpPropsArray[(int)type].activeTime + 0.5f);
         Assert.Equal(type, Assert.Single(ended).Item1);
         Assert.InRange(ended[0].Item2 - t0, config.powerUpPropsArray[(int)type].activeTime, config.powerUpPropsArray[(int)type].activeTime + 1.1f);
 
@@ -252,6 +253,14 @@ public class ModeTests : GameTest
         Assert.Equal(2, air.maxDoubleJumpCount);
         Assert.Equal("Player0", trunk.sortingLayerName);
         foreach (string b in buttons) Assert.True(Program.Click(Hud + b));
+
+        // The picked-up gun, emptied, is thrown away; the thrown copy is gone 5 seconds later.
+        Program.Pointer(Fire, (IPointerDownHandler h, PointerEventData e) => h.OnPointerDown(e));
+        for (int i = 0; i < 900 && UnityEngine.Object.FindObjectsOfType<ThrowGun>().Length == 0; i++) PlayerLoop.Step();
+        Program.Pointer(Fire, (IPointerUpHandler h, PointerEventData e) => h.OnPointerUp(e));
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<ThrowGun>());
+        Program.Wait(5.1f);
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<ThrowGun>());
 
         Restart();
         Play("start_scene");
