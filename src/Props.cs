@@ -123,6 +123,8 @@ public class Props : MonoBehaviour {
 		if (cm != null) {
 			cm.OnCollectPowerUp(type);
             PropsGenerator.Instance.RemovePropsListNow(transform,positionIndex);
+			// The slot is freed here, so Remove's timeout must not free it again.
+			StopAllCoroutines();
 			StartCoroutine(DoEventForCollect(other,cm));
 		}
 	}
@@ -143,8 +145,8 @@ public class Props : MonoBehaviour {
 			}
 		}
 		// The object stays alive but hidden for the character's active time before it is
-		// deactivated. It is deactivated, not destroyed, so Remove's coroutine stops with it and
-		// never frees the slot a second time.
+		// deactivated. Remove's coroutine was stopped on collect, so it never frees the slot a
+		// second time.
 		yield return new WaitForSeconds(cm.ActiveTimeTemp);
 		gameObject.SetActive(false);
 	}
