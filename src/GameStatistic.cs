@@ -107,8 +107,8 @@ public class GameStatistic
     }
 
     /// <summary>
-    /// Writes the fields directly, so no achievement changes. bombs, clearanceAndDeads and killBoss
-    /// keep their values.
+    /// Writes the fields directly, so no achievement changes. killBoss keeps its value, so every
+    /// tenth boss kill of the session gives DemonHunter.
     /// </summary>
     public void Clear()
     {
@@ -116,6 +116,8 @@ public class GameStatistic
         dead = 0;
         bullets = 0;
         bulletHit = 0;
+        bombs = 0;
         props = 0;
+        clearanceAndDeads = 0;
     }
 }
