@@ -26,8 +26,9 @@ public class BonusProps : MonoBehaviour
     {
         int otherLayer = other.gameObject.layer;
         CharacterManager cm = other.gameObject.GetComponentInParent<CharacterManager>();
-        // Only objects with a CharacterManager in their parents collect it.
-        if (cm != null)
+        // Only objects with a CharacterManager in their parents collect it, and only once: a second
+        // collider in the same frame finds it already out of the list.
+        if (cm != null && propsList.Contains(this))
         {
             cm.OnCollectPowerUp(pType);
             // Removed from the shared list before being destroyed, so the list holds no destroyed
