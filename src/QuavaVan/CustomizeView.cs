@@ -124,74 +124,6 @@ namespace QuavaVan
                 // GetComponent call throws.
                 loopVerticalScrollRect = transform.Find("bg/background/bg_down/scrollrect").GetComponent<LoopVerticalScrollRect>();
                 
-                // isShoppingEnter is static, so it survives across instances. When it is false,
-                // every entry resets to the clothes tab. When it is true, the static
-                // currentShowType left by the caller or by a previous visit is kept.
-                if (!isShoppingEnter)
-                {
-                    isEnterGunView = false;
-                    isEnterDecorateView = true;
-                    currentShowType = ShowType.CLOTHES;
-                }
-                
-                // These item counts must match the counts in OnResume and in each tab's click
-                // listener, or the list shows a different length depending on how the tab was
-                // reached. DECORATE uses 7 to match decorateArray.
-                switch (currentShowType)
-                {
-                    // PLAYER highlights the clothes tab and uses the clothes count, so it behaves
-                    // like CLOTHES.
-                    case ShowType.PLAYER:
-                        DisplayChangeButton(currentShowType);
-                        loopVerticalScrollRect.totalCount = 29;
-                        break;
-                    // WEAPON highlights the handgun tab and uses the OTHER_GUN count, so it
-                    // behaves like OTHER_GUN.
-                    case ShowType.WEAPON:
-                        DisplayChangeButton(currentShowType);
-                        loopVerticalScrollRect.totalCount = 8;
-                        break;
-                    case ShowType.CLOTHES:
-                        DisplayChangeButton(currentShowType);
-                        loopVerticalScrollRect.totalCount = 29;
-                        break;
-                    case ShowType.HAIR:
-                        DisplayChangeButton(currentShowType);
-                        loopVerticalScrollRect.totalCount = 28;
-                        break;
-                    case ShowType.PANTS:
-                        DisplayChangeButton(currentShowType);
-                        loopVerticalScrollRect.totalCount = 29;
-                        break;
-                    case ShowType.SHOES:
-                        DisplayChangeButton(currentShowType);
-                        loopVerticalScrollRect.totalCount = 29;
-                        break;
-                    case ShowType.DECORATE:
-                        DisplayChangeButton(currentShowType);
-                        loopVerticalScrollRect.totalCount = 7;
-                        break;
-                    case ShowType.OTHER_GUN:
-                        DisplayChangeButton(currentShowType);
-                        loopVerticalScrollRect.totalCount = 8;
-                        break;
-                    case ShowType.SMG_GUN:
-                        DisplayChangeButton(currentShowType);
-                        loopVerticalScrollRect.totalCount = 19;
-                        break;
-                    case ShowType.SHOT_GUN:
-                        DisplayChangeButton(currentShowType);
-                        loopVerticalScrollRect.totalCount = 19;
-                        break;
-                    case ShowType.ARLMG_GUN:
-                        DisplayChangeButton(currentShowType);
-                        loopVerticalScrollRect.totalCount = 19;
-                        break;
-                    case ShowType.SNIPER_GUN:
-                        DisplayChangeButton(currentShowType);
-                        loopVerticalScrollRect.totalCount = 18;
-                        break;
-                }
                 // Runs only inside the first-entry branch, because onClick.AddListener adds
                 // handlers without removing earlier ones.
                 AddButtonClickListener();
@@ -200,6 +132,76 @@ namespace QuavaVan
             {
                 mask.gameObject.SetActive(true);
             }
+            // isShoppingEnter is static, so it survives across instances. When it is false,
+            // every entry resets to the clothes tab. When it is true, the static
+            // currentShowType left by the caller or by a previous visit is kept.
+            if (!isShoppingEnter)
+            {
+                isEnterGunView = false;
+                isEnterDecorateView = true;
+                currentShowType = ShowType.CLOTHES;
+            }
+            
+            // These item counts must match the counts in OnResume and in each tab's click
+            // listener, or the list shows a different length depending on how the tab was
+            // reached. DECORATE uses 7 to match decorateArray.
+            switch (currentShowType)
+            {
+                // PLAYER highlights the clothes tab and uses the clothes count, so it behaves
+                // like CLOTHES.
+                case ShowType.PLAYER:
+                    DisplayChangeButton(currentShowType);
+                    loopVerticalScrollRect.totalCount = 29;
+                    break;
+                // WEAPON highlights the handgun tab and uses the OTHER_GUN count, so it
+                // behaves like OTHER_GUN.
+                case ShowType.WEAPON:
+                    DisplayChangeButton(currentShowType);
+                    loopVerticalScrollRect.totalCount = 8;
+                    break;
+                case ShowType.CLOTHES:
+                    DisplayChangeButton(currentShowType);
+                    loopVerticalScrollRect.totalCount = 29;
+                    break;
+                case ShowType.HAIR:
+                    DisplayChangeButton(currentShowType);
+                    loopVerticalScrollRect.totalCount = 28;
+                    break;
+                case ShowType.PANTS:
+                    DisplayChangeButton(currentShowType);
+                    loopVerticalScrollRect.totalCount = 29;
+                    break;
+                case ShowType.SHOES:
+                    DisplayChangeButton(currentShowType);
+                    loopVerticalScrollRect.totalCount = 29;
+                    break;
+                case ShowType.DECORATE:
+                    DisplayChangeButton(currentShowType);
+                    loopVerticalScrollRect.totalCount = 7;
+                    break;
+                case ShowType.OTHER_GUN:
+                    DisplayChangeButton(currentShowType);
+                    loopVerticalScrollRect.totalCount = 8;
+                    break;
+                case ShowType.SMG_GUN:
+                    DisplayChangeButton(currentShowType);
+                    loopVerticalScrollRect.totalCount = 19;
+                    break;
+                case ShowType.SHOT_GUN:
+                    DisplayChangeButton(currentShowType);
+                    loopVerticalScrollRect.totalCount = 19;
+                    break;
+                case ShowType.ARLMG_GUN:
+                    DisplayChangeButton(currentShowType);
+                    loopVerticalScrollRect.totalCount = 19;
+                    break;
+                case ShowType.SNIPER_GUN:
+                    DisplayChangeButton(currentShowType);
+                    loopVerticalScrollRect.totalCount = 18;
+                    break;
+            }
+            // A later entry still holds the last tab's cells, so they are redrawn for this tab.
+            loopVerticalScrollRect.RefreshCells();
             // A new preview figure is created on every entry, including entries that reuse the
             // existing mask. ReturnCallBack destroys only the figure referenced at that moment.
             CreatePlayerCharacter();

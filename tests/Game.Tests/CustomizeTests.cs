@@ -54,6 +54,14 @@ public class CustomizeTests : GameTest
         Assert.Equal("btn_choose", GameObject.Find(Cells + "1/choose").GetComponent<Image>().sprite.name);
         Assert.Equal("hair_0", Sprite(Figure + "trunk/head"));
         Assert.Equal("gun0_idle0", Gun());
+
+        // A second entry starts again on the clothes tab and its list.
+        Tap(View + "player");
+        Tap(View + "outfit/trousers");
+        Tap(View + "back");
+        Tap("Canvas/UIRoot/HomeSceneMainMenuView/customize");
+        Assert.Equal("tab_chosen", GameObject.Find(View + "outfit/clothes").GetComponent<Image>().sprite.name);
+        Assert.Equal("cloth_0_ui", GameObject.Find(Cells + "0/icon").GetComponent<Image>().sprite.name);
     }
 
     [Fact]
