@@ -62,9 +62,14 @@ namespace QuavaVan
             else
             {
                 mask.gameObject.SetActive(true);
-                // On reentry the old countdown is stopped and the picks reset so a second timer
-                // does not run and items are chosen anew.
+                // On reentry the old countdown is stopped, the items shown last time are hidden
+                // and the picks reset so a second timer does not run and items are chosen and laid
+                // out anew.
                 CancelInvoke("TimerTick");
+                foreach (Transform t in new Transform[] { coinTransform, removeAdsTransform, doubleCoinTransform, unlockPlayerTransform, unlockGunTransform, plus1Transform, plus2Transform })
+                {
+                    t.gameObject.SetActive(false);
+                }
 
                 decorateId = -1;
                 gunId = -1;

@@ -55,6 +55,7 @@ public class HubPopupTests : GameTest
             Click(Ui + "SpecialRewardView/close");
             UnityEngine.Object.FindObjectOfType<HomeSceneMainMenuView>().SpecialRewardCallBack();
             Assert.Equal("Hair 2", Text("SpecialRewardView/outfit/name/Text"));
+            Assert.False(Shown("SpecialRewardView/removeads") || Shown("SpecialRewardView/doublecoin"));
         }
         Services.Billing.TestAnswerPaid = true;
         Click(Ui + "SpecialRewardView/buy");
