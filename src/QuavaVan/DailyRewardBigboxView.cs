@@ -119,6 +119,7 @@ namespace QuavaVan
             base.OnExit(context);
             gameObject.SetActive(false);
             mask.gameObject.SetActive(false);
+            bgTransform.DOKill();
         }
 
         public override void OnPause(BaseContext context)
@@ -138,11 +139,11 @@ namespace QuavaVan
 
         /// <summary>
         /// Spins the background 360 degrees over 100 seconds and restarts itself on completion, so
-        /// it loops for as long as the object lives.
+        /// it loops until the view exits.
         /// </summary>
         private void BgRotate()
         {
-            bgTransform.DORotate(Vector3.forward * 360, 100, RotateMode.Fast).OnComplete(delegate ()
+            bgTransform.DORotate(Vector3.forward * 360, 100, RotateMode.FastBeyond360).OnComplete(delegate ()
             {
                 BgRotate();
             });

@@ -9,7 +9,7 @@ namespace DG.Tweening
     public enum Ease { Linear, OutQuad, OutQuart }
     public enum PathType { Linear, CatmullRom }
     public enum PathMode { Ignore, Full3D }
-    public enum RotateMode { Fast }
+    public enum RotateMode { Fast, FastBeyond360 }
 
     /// <summary>DOTween Pro's path component; only a field type here.</summary>
     public class DOTweenPath : MonoBehaviour { }
@@ -35,6 +35,9 @@ namespace DG.Tweening
         }
 
         internal void Stop() { running.Remove(this); }
+
+        /// <summary>Stops every tween of the target without completing it; returns how many.</summary>
+        internal static int Kill(Transform target) { return running.RemoveAll(t => t.target == target); }
 
         static float Eval(Ease e, float f)
         {
@@ -103,13 +106,22 @@ namespace DG.Tweening
                 a => new Vector3(endValue, a.y, a.z));
         }
 
+        /// <summary>Fast takes the shortest way to the end rotation; FastBeyond360 turns the euler angles all the way to it.</summary>
         public static Tweener DORotate(this Transform t, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
         {
+            if (mode == RotateMode.FastBeyond360)
+                return To(t, duration, () => t.eulerAngles, v => t.eulerAngles = v, a => endValue);
             Quaternion a = default(Quaternion), b = Quaternion.Euler(endValue);
             Tweener tw = new Tweener(t, duration);
             tw.start = () => a = t.rotation;
             tw.apply = f => t.rotation = f >= 1 ? b : Quaternion.Slerp(a, b, f);
             return tw;
+        }
+
+        /// <summary>Kills the target's tweens (their OnComplete is not called).</summary>
+        public static int DOKill(this Component target)
+        {
+            return Tween.Kill(target.transform);
         }
 
         /// <summary>Adds its share of byValue each frame, so several can move one Transform together.</summary>
