@@ -257,7 +257,8 @@ namespace QuavaVan
 			}
 			// The icon starts at the sprite's native size and is then fitted into a 180 by 95 box.
 			// When only one side is too large, the other side is scaled by the same ratio. For
-			// example, 360x50 gives a ratio of 1-180/360=0.5, so the icon becomes 180x25.
+			// example, 360x50 gives a ratio of 1-180/360=0.5, so the icon becomes 180x25. When both
+			// are, both sides take the smaller ratio: 360x100 becomes 180x50.
 			tempImage.SetNativeSize();
 			tempImage.rectTransform.localPosition = Vector3.zero;
 			float x = Mathf.Clamp (tempImage.rectTransform.sizeDelta.x, 0, 180);
@@ -275,10 +276,10 @@ namespace QuavaVan
 			{
 				scaleX = Mathf.Abs(tempImage.rectTransform.sizeDelta.x - 180);
 				scaleRatioX = 1 - scaleX / tempImage.rectTransform.sizeDelta.x;
-				y = tempImage.rectTransform.sizeDelta.y * scaleRatioX ;
 				scaleY = Mathf.Abs(tempImage.rectTransform.sizeDelta.y - 95);
 				scaleRatioY = 1 - scaleY / tempImage.rectTransform.sizeDelta.y ;
-				x = tempImage.rectTransform.sizeDelta.x * scaleRatioY;
+				y = tempImage.rectTransform.sizeDelta.y * Mathf.Min(scaleRatioX, scaleRatioY);
+				x = tempImage.rectTransform.sizeDelta.x * Mathf.Min(scaleRatioX, scaleRatioY);
 			}
 			tempImage.rectTransform.sizeDelta = new Vector2 (x, y);
 
