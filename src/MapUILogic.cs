@@ -66,12 +66,15 @@ public class MapUILogic : MonoBehaviour
             // 设置未通关的梯子的颜色
             if (i == DataCenter.Instance.CurrentProfile.currentLevelId)
             {
-                if (ladderTransformArray[i] == null)
+                if (i >= ladderTransformArray.Length)
                 {
                     Debug.Log("梯子不够数");
                 }
-                // The current level's ladder is tinted at half alpha.
-                ladderTransformArray[i].GetComponent<SpriteRenderer>().color = new Color(1, 0.5f, 1, 0.5f);
+                else
+                {
+                    // The current level's ladder is tinted at half alpha.
+                    ladderTransformArray[i].GetComponent<SpriteRenderer>().color = new Color(1, 0.5f, 1, 0.5f);
+                }
             }
         }
     }
