@@ -206,7 +206,7 @@ public class MapDoorItem : MonoBehaviour
                     {
                         protalMain.sprite = DataCenter.Instance.GameData.homeSceneInfoObject.normalDoorSprites[10];
                     }
-                    doorNumberTransform.position = new Vector3(doorNumberTransform.localPosition.x, doorNumberTransform.localPosition.y - 0.1f, doorNumberTransform.localPosition.z);
+                    doorNumberTransform.localPosition = new Vector3(doorNumberTransform.localPosition.x, doorNumberTransform.localPosition.y - 0.1f, doorNumberTransform.localPosition.z);
                 }
                 else
                 {
