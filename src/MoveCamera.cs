@@ -53,8 +53,9 @@ public class MoveCamera : MonoBehaviour
             this.transform.position = Vector3.Lerp(this.transform.position, targetPosition, Time.deltaTime);
         }
 
-        // Touches over UI neither start nor continue a drag, but the follow above still runs.
-        if (EventSystem.current.IsPointerOverGameObject())
+        // Touches over UI neither start nor continue a drag, but the follow above still runs and
+        // a finger lifted over UI still ends the drag.
+        if (EventSystem.current.IsPointerOverGameObject() && !(Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Ended))
         {
             return;
         }
