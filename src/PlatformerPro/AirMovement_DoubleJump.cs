@@ -220,6 +220,12 @@ namespace PlatformerPro
         // Characters want to jump if the character has already readied up
         public override bool WantsJump()
         {
+            // Any frame without the button held re-arms the jump, so one press jumps only once.
+            if (character.Input.JumpButton != ButtonState.HELD)
+            {
+                jumpButtonReleased = true;
+            }
+
             // An active jetpack replaces jumping entirely; the jump button drives thrust instead
             // (see IsJetPackEngaged).
             if (characterManager.ActiveJetpack)
@@ -240,8 +246,9 @@ namespace PlatformerPro
 
             // Past this check, the first jump is allowed up to groundedLeeway seconds after
             // leaving the ground. Further jumps need canDoubleJump and jumpCount under
-            // maxDoubleJumpCount (-1 means no limit). A jump fires on the HELD state, and not
-            // while jumpStart is still set, so a new jump waits until the last one stops rising.
+            // maxDoubleJumpCount (-1 means no limit). A jump fires on the HELD state once per press
+            // (with jumpWhenButtonHeld, whenever it is held on the ground), and not while jumpStart
+            // is still set, so a new press waits until the last jump stops rising.
             if (!enabled)
                 return false;
 
@@ -250,7 +257,7 @@ namespace PlatformerPro
                 || (canDoubleJump && (maxDoubleJumpCount == -1 || jumpCount < maxDoubleJumpCount)))
             {
                 // or if the button is held
-                if (character.Input.JumpButton == ButtonState.HELD
+                if ((character.Input.JumpButton == ButtonState.HELD && jumpButtonReleased)
                  || (jumpCount == 0
                  && character.Grounded
                  && jumpWhenButtonHeld
@@ -280,6 +287,7 @@ namespace PlatformerPro
             // initialVelocity is recomputed on each jump, while doubleJumpInitialVelocity only
             // changes in Init.
             jumpStart = true;
+            jumpButtonReleased = false;
             jumpCount++;
             jumpTimer = 0;
             // if the character was on the ground we have to set the number of jumps to 1 so that the character can jump again more than once
@@ -412,9 +420,10 @@ namespace PlatformerPro
                 {
                     showJumpStartedAnimation = false;
 
-                    // Even counts show JUMP and odd counts show DOUBLE_JUMP. A ground jump (count
-                    // 1) shows DOUBLE_JUMP; a walk-off air jump (count 2) shows JUMP.
-                    if (jumpCount % 2 == 0)
+                    // A count of 1 shows JUMP and higher counts show DOUBLE_JUMP, as the jump
+                    // height does. A ground jump (count 1) shows JUMP; a walk-off air jump (count 2)
+                    // shows DOUBLE_JUMP.
+                    if (jumpCount <= 1)
                         return AnimationState.JUMP;
                     else
                         return AnimationState.DOUBLE_JUMP;

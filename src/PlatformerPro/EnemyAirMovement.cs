@@ -261,7 +261,8 @@ namespace PlatformerPro
                 {
                     showJumpStartedAnimation = false;
 
-                    // Even counts show JUMP and odd counts DOUBLE_JUMP, as in the player movement.
+                    // Even counts show JUMP and odd counts DOUBLE_JUMP. The head ray in WantsJump
+                    // raises a ground jump's count to maxDoubleJumpCount one frame after take-off.
                     if (jumpCount % 2 == 0)
                         return AnimationState.JUMP;
                     else

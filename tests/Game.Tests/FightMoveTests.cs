@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using PlatformerPro;
 using UnityEngine;
@@ -43,6 +44,8 @@ public class FightMoveTests : GameTest
         Assert.True(body.Grounded);
 
         float y0 = player.position.y;
+        var shown = new List<AnimationState>();
+        body.ChangeAnimationState += (s, e) => { if (e.State == AnimationState.JUMP || e.State == AnimationState.DOUBLE_JUMP) shown.Add(e.State); };
         float jump = Hold(0, 100, 0.3f);
         while (body.Velocity.y > 0) PlayerLoop.Step();
         float doubleJump = Hold(0, 100, 0.3f);
@@ -50,6 +53,9 @@ public class FightMoveTests : GameTest
         Assert.InRange(jump - y0, 1.5f, 2.5f);
         Assert.True(doubleJump > jump + 1.5f, "double jump from " + jump + " to " + doubleJump);
         Assert.True(body.Grounded && player.position.y >= y0, "landed at " + player.position.y);
+        Assert.Equal(new[] { AnimationState.JUMP, AnimationState.DOUBLE_JUMP }, shown);
+        // Up held through a whole jump and the landing jumps once.
+        Assert.InRange(Hold(0, 100, 1.5f) - y0, 1.5f, 2.5f);
 
         Program.Pointer(Fire, (IPointerDownHandler h, PointerEventData e) => h.OnPointerDown(e));
         Program.Wait(0.4f);
