@@ -408,7 +408,7 @@ public class EnemyAi_JumpAndShoot : EnemyAI
 				enemyState = EnemyState.AIR;
 			}
 			//如果上方有东西
-			if (KEYUP && RaycastHit(AIProbeType.HeadUp))
+			else if (KEYUP && RaycastHit(AIProbeType.HeadUp))
 			{
 				enemyState = EnemyState.AIR;
 			}

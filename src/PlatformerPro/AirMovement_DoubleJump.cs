@@ -498,10 +498,10 @@ namespace PlatformerPro
         {
             if (!character.Grounded)
             {
-                // While airborne with a jetpack, one frame of gravity is applied before any thrust
-                // below. When engaged, the net change per second is jetpackAcceleration plus
+                // While airborne with the jetpack engaged, one frame of gravity is applied before
+                // the thrust below. The net change per second is jetpackAcceleration plus
                 // DefaultGravity, e.g. 45 + (-20) = +25, with upward speed capped at maxSpeed.
-                if (characterManager.ActiveJetpack)
+                if (IsJetPackEngaged())
                 {
                     character.AddVelocity(0f, TimeManager.FrameTime * character.DefaultGravity);
                 }

@@ -125,7 +125,7 @@ namespace PlatformerPro
         {
             if (!enemy.Grounded)
             {
-                if (enemyAi.characterManager.ActiveJetpack)
+                if (IsJetPackEngaged())
                 {
                     enemy.AddVelocity(0f, TimeManager.FrameTime * enemy.Gravity);
 

@@ -78,4 +78,38 @@ public class FightMoveTests : GameTest
         Assert.Equal("2", GameObject.Find("Canvas/UIRoot/FightSceneView/cards").transform.GetChild(0).Find("PlayerInfo/lives/Text").GetComponent<UnityEngine.UI.Text>().text);
         Assert.True(body.Grounded && player.position.y >= 0 && player.position.x > -12, "respawned at " + player.position);
     }
+
+    [Fact]
+    public void AJetpackLiftsWhileUpIsHeldAndFallsAtGravityWhenLetGo()
+    {
+        // One jetpack in the saved stock for the HUD button.
+        Play("start_scene");
+        DataCenter.Instance.ChangePropsCount(ObjectType.PowerUpProps, PowerUpPropsType.JetPack, 1);
+        Restart();
+        StartFight();
+        Click("Canvas/UIRoot/FightSceneView/powerups/jetpack");
+        float y0 = player.position.y, top = Hold(0, 100, 0.5f);
+        Program.Wait(0.6f);
+        Assert.True(top > y0 + 1.5f && player.position.y > y0 + 0.5f, "flew to " + top + ", at " + player.position.y + " 0.6 s later");
+
+        // The enemy takes the power-up box due 10 s in (a jetpack with this seed).
+        player.position = new Vector3(-9, 3.9f, 0);
+        while (Time.time < 9.9f) PlayerLoop.Step();
+        UnityEngine.Random.InitState(1);
+        Program.Wait(0.3f);
+        CharacterManager enemy = StageManager.Instance.enemyTeamList[0];
+        enemy.transform.position = UnityEngine.Object.FindObjectsOfType<Props>().Single(p => p.profileSpriteRenderer.sprite.name == "pu_jetpack").transform.position - new Vector3(0, 0.5f, 0);
+        Program.Wait(0.1f);
+        Assert.True(enemy.ActiveJetpack);
+        // On the ground under the player's platform it keeps the jetpack's air state; dropped from the air it falls at gravity.
+        player.position = new Vector3(0, 7.8f, 0);
+        enemy.transform.position = Vector3.zero;
+        enemy.GetComponent<MayhemEnemy>().enabled = true;
+        Program.Wait(0.2f);
+        Assert.True(enemy.GetComponent<MayhemEnemy>().Grounded);
+        Assert.Equal(EnemyState.AIR, enemy.GetComponent<EnemyAi_JumpAndShoot>().EnemyState);
+        enemy.transform.position = new Vector3(0, 3, 0);
+        Program.Wait(0.45f);
+        Assert.True(enemy.transform.position.y > 0.5f, "enemy fell to " + enemy.transform.position);
+    }
 }
