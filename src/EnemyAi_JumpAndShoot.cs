@@ -71,7 +71,7 @@ public class EnemyAi_JumpAndShoot : EnemyAI
 	const float MARGIN_TOP = 0.3f;
 	const float MARGIN_BOTTOM = 1.5f;
 	const float MARGIN_PLAYER = 1.5f;
-	int prex = 0;
+	float prex = 0;
 	[HideInInspector]
 	public GameObject target = null;
 	Character targetCharacter;
@@ -114,10 +114,10 @@ public class EnemyAi_JumpAndShoot : EnemyAI
 		Vector3 myPos = characterManager.transform.position;
 
 		#region SearchTarget
-		// Target search runs on the first frame, then every 1000 frames, or sooner once a pickup
-		// target is destroyed. A fighter target is kept until the next periodic search. frameCount
-		// is reset to 1 so the cycle restarts.
-		if (frameCount++ % 1000 == 0 || (!targetPlayer && Utility.IsDestroyed(target)))
+		// Target search runs on the first frame, then every 1000 frames, or sooner while there is
+		// no target or it is destroyed. A living fighter target is kept until the next periodic
+		// search. frameCount is reset to 1 so the cycle restarts.
+		if (frameCount++ % 1000 == 0 || Utility.IsDestroyed(target))
 		{
 			frameCount = 1;
 			// Anything 5000 or more away is ignored. If nothing is closer, target and targetPlayer
@@ -174,6 +174,12 @@ public class EnemyAi_JumpAndShoot : EnemyAI
 		
 		#endregion
 
+		// With nothing to chase, every key stays released and the state is kept.
+		if (Utility.IsDestroyed(target))
+		{
+			return false;
+		}
+
 		Vector3 targetPos = target.transform.position;
 
 		#region DetectionIDLE
@@ -195,7 +201,7 @@ public class EnemyAi_JumpAndShoot : EnemyAI
 				idleTime = 0;
 			}
 		}
-		prex = Mathf.RoundToInt(myPos.x);
+		prex = myPos.x;
 		#endregion
 
 		#region DetectionOptimalX

@@ -80,6 +80,21 @@ public class FightMoveTests : GameTest
     }
 
     [Fact]
+    public void AnEnemyStandingStillSetsOffTowardsItsTarget()
+    {
+        StartFight();
+        Transform enemy = StageManager.Instance.enemyTeamList[0].transform;
+        // The player on the top platform is out of reach, so the enemy has nothing to do.
+        player.position = new Vector3(0, 7.8f, 0);
+        enemy.position = new Vector3(-2.5f, 0, 0);
+        enemy.GetComponent<MayhemEnemy>().enabled = true;
+        Program.Wait(1);
+        Assert.Equal(-2.5f, enemy.position.x, 3);
+        Program.Wait(3);
+        Assert.True(enemy.position.x > -1, "enemy still at " + enemy.position);
+    }
+
+    [Fact]
     public void AJetpackLiftsWhileUpIsHeldAndFallsAtGravityWhenLetGo()
     {
         // One jetpack in the saved stock for the HUD button.
