@@ -20,7 +20,9 @@ namespace PlatformerPro
         
         void Awake()
         {
-            friction = DataCenter.Instance.CurrentMapData.friction;
+            // Without map data, friction stays 0, which DoMove treats as no scaling.
+            if (DataCenter.Instance.CurrentMapData != null)
+                friction = DataCenter.Instance.CurrentMapData.friction;
         }
 
         void Start()
@@ -34,10 +36,13 @@ namespace PlatformerPro
 
             float speed = this.speed;
 
-            // friction must be non-zero. Speed is scaled by 2/friction, so friction 4 halves it
-            // and 1 doubles it; unlike GroundMovement_MultiIdle, this applies at every friction
-            // value.
-            speed *= 2f / friction;
+            // Speed is scaled by 2/friction, so friction 4 halves it and 1 doubles it; unlike
+            // GroundMovement_MultiIdle, this applies at every friction value above 0, and 0 leaves
+            // it unchanged.
+            if (friction > 0)
+            {
+                speed *= 2f / friction;
+            }
 
             if (enemyAi.KEYRIGHT == true)
             {
