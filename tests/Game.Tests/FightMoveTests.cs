@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using PlatformerPro;
 using UnityEngine;
@@ -43,6 +44,8 @@ public class FightMoveTests : GameTest
         Assert.True(body.Grounded);
 
         float y0 = player.position.y;
+        var shown = new List<AnimationState>();
+        body.ChangeAnimationState += (s, e) => { if (e.State == AnimationState.JUMP || e.State == AnimationState.DOUBLE_JUMP) shown.Add(e.State); };
         float jump = Hold(0, 100, 0.3f);
         while (body.Velocity.y > 0) PlayerLoop.Step();
         float doubleJump = Hold(0, 100, 0.3f);
@@ -50,6 +53,9 @@ public class FightMoveTests : GameTest
         Assert.InRange(jump - y0, 1.5f, 2.5f);
         Assert.True(doubleJump > jump + 1.5f, "double jump from " + jump + " to " + doubleJump);
         Assert.True(body.Grounded && player.position.y >= y0, "landed at " + player.position.y);
+        Assert.Equal(new[] { AnimationState.JUMP, AnimationState.DOUBLE_JUMP }, shown);
+        // Up held through a whole jump and the landing jumps once.
+        Assert.InRange(Hold(0, 100, 1.5f) - y0, 1.5f, 2.5f);
 
         Program.Pointer(Fire, (IPointerDownHandler h, PointerEventData e) => h.OnPointerDown(e));
         Program.Wait(0.4f);
@@ -71,5 +77,54 @@ public class FightMoveTests : GameTest
         Assert.Equal(2, player.GetComponent<CharacterManager>().LifeCount);
         Assert.Equal("2", GameObject.Find("Canvas/UIRoot/FightSceneView/cards").transform.GetChild(0).Find("PlayerInfo/lives/Text").GetComponent<UnityEngine.UI.Text>().text);
         Assert.True(body.Grounded && player.position.y >= 0 && player.position.x > -12, "respawned at " + player.position);
+    }
+
+    [Fact]
+    public void AnEnemyStandingStillSetsOffTowardsItsTarget()
+    {
+        StartFight();
+        Transform enemy = StageManager.Instance.enemyTeamList[0].transform;
+        // The player on the top platform is out of reach, so the enemy has nothing to do.
+        player.position = new Vector3(0, 7.8f, 0);
+        enemy.position = new Vector3(-2.5f, 0, 0);
+        enemy.GetComponent<MayhemEnemy>().enabled = true;
+        Program.Wait(1);
+        Assert.Equal(-2.5f, enemy.position.x, 3);
+        Program.Wait(3);
+        Assert.True(enemy.position.x > -1, "enemy still at " + enemy.position);
+    }
+
+    [Fact]
+    public void AJetpackLiftsWhileUpIsHeldAndFallsAtGravityWhenLetGo()
+    {
+        // One jetpack in the saved stock for the HUD button.
+        Play("start_scene");
+        DataCenter.Instance.ChangePropsCount(ObjectType.PowerUpProps, PowerUpPropsType.JetPack, 1);
+        Restart();
+        StartFight();
+        Click("Canvas/UIRoot/FightSceneView/powerups/jetpack");
+        float y0 = player.position.y, top = Hold(0, 100, 0.5f);
+        Program.Wait(0.6f);
+        Assert.True(top > y0 + 1.5f && player.position.y > y0 + 0.5f, "flew to " + top + ", at " + player.position.y + " 0.6 s later");
+
+        // The enemy takes the power-up box due 10 s in (a jetpack with this seed).
+        player.position = new Vector3(-9, 3.9f, 0);
+        while (Time.time < 9.9f) PlayerLoop.Step();
+        UnityEngine.Random.InitState(1);
+        Program.Wait(0.3f);
+        CharacterManager enemy = StageManager.Instance.enemyTeamList[0];
+        enemy.transform.position = UnityEngine.Object.FindObjectsOfType<Props>().Single(p => p.profileSpriteRenderer.sprite.name == "pu_jetpack").transform.position - new Vector3(0, 0.5f, 0);
+        Program.Wait(0.1f);
+        Assert.True(enemy.ActiveJetpack);
+        // On the ground under the player's platform it keeps the jetpack's air state; dropped from the air it falls at gravity.
+        player.position = new Vector3(0, 7.8f, 0);
+        enemy.transform.position = Vector3.zero;
+        enemy.GetComponent<MayhemEnemy>().enabled = true;
+        Program.Wait(0.2f);
+        Assert.True(enemy.GetComponent<MayhemEnemy>().Grounded);
+        Assert.Equal(EnemyState.AIR, enemy.GetComponent<EnemyAi_JumpAndShoot>().EnemyState);
+        enemy.transform.position = new Vector3(0, 3, 0);
+        Program.Wait(0.45f);
+        Assert.True(enemy.transform.position.y > 0.5f, "enemy fell to " + enemy.transform.position);
     }
 }
