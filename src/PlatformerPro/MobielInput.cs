@@ -128,7 +128,7 @@ namespace PlatformerPro
 				}
 				if (lastJoyStickType == (int)JoyStickType.left || lastJoyStickType == (int)JoyStickType.right)
 				{
-					if ((int)actualJoyStick.joyStickType == (int)JoyStickType.nottouch)
+					if (actualJoyStick.joyStickType == JoyStickType.nottouch)
 					{
 						return ButtonState.UP;
 					}
@@ -191,7 +191,7 @@ namespace PlatformerPro
 				}
 				if (lastJoyStickType == (int)JoyStickType.up || lastJoyStickType == (int)JoyStickType.down)
 				{
-					if ((int)actualJoyStick.joyStickType == (int)JoyStickType.nottouch)
+					if (actualJoyStick.joyStickType == JoyStickType.nottouch)
 					{
 						return ButtonState.UP;
 					}
@@ -224,7 +224,7 @@ namespace PlatformerPro
 				}
 				if (lastJoyStickType == (int)JoyStickType.up || lastJoyStickType == (int)JoyStickType.upright || lastJoyStickType == (int)JoyStickType.upleft)
 				{
-					if ((int)actualJoyStick.joyStickType == (int)JoyStickType.nottouch)
+					if (actualJoyStick.joyStickType == JoyStickType.nottouch)
 					{
 						return ButtonState.UP;
 					}
