@@ -18,7 +18,7 @@ namespace PlatformerPro
 		{
 			// Set when an earlier step has already called DecideOnNextMovement this frame, so the
 			// AI is not asked twice in one update.
-			bool justRefreshedInvulnerableHitBox = false;
+			bool justDecidedOnNextMovement = false;
 
 			if (this.enabled)
 			{
@@ -31,7 +31,7 @@ namespace PlatformerPro
 					{
 						State = EnemyState.DEFAULT;
 						DecideOnNextMovement ();;
-						justRefreshedInvulnerableHitBox = true;
+						justDecidedOnNextMovement = true;
 					}
 
 				}
@@ -61,10 +61,10 @@ namespace PlatformerPro
 					{
 						State = EnemyState.DEFAULT;
 						DecideOnNextMovement ();;
-						justRefreshedInvulnerableHitBox = true;
+						justDecidedOnNextMovement = true;
 					}
 				}
-				if (!justRefreshedInvulnerableHitBox)
+				if (!justDecidedOnNextMovement)
 					DecideOnNextMovement ();
 				// These are stored after the AI decision and before the move runs, so they hold
 				// the values from the start of this frame's movement.
