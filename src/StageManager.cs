@@ -180,8 +180,7 @@ public class StageManager : MonoBehaviour
         // 1, push 10 units. At distance 0 the direction is zero, so there is no push.
         distance = Mathf.Clamp(1 / distance, 1f, 10f);
         //final value
-        Vector3 addtiveVector = normalizedVector * distance * baseValue;
-        return addtiveVector;
+        return normalizedVector * distance * baseValue;
     }
     
     /// <summary>
@@ -236,9 +235,9 @@ public class StageManager : MonoBehaviour
 
                 for (int i = 0; i < currentSum; i++)
                 {
-                    GameObject prop = GameObject.Instantiate(prefab) as GameObject;
-                    Target bonusProp = prop.GetComponent<Target>();
-                    bonusProp.Init(() => {
+                    GameObject prop = GameObject.Instantiate(prefab);
+                    Target target = prop.GetComponent<Target>();
+                    target.Init(() => {
                         //当目标被击中时回调 currentSum 当前场景的目标数量 -1
                         currentSum--;
                     });
@@ -300,8 +299,8 @@ public class StageManager : MonoBehaviour
                     // Range(0,100) yields 0..99 and the test is <, so the rate is the percentage:
                     // 0 gives none and 100 gives every box. With no power-up flag set no box has
                     // one.
-                    bool hasPowerUp = powerUpTypeArray.Count > 0 && UnityEngine.Random.Range(0, 100) < limit ? true : false;
-                    GameObject prop = GameObject.Instantiate(prefab) as GameObject;
+                    bool hasPowerUp = powerUpTypeArray.Count > 0 && UnityEngine.Random.Range(0, 100) < limit;
+                    GameObject prop = GameObject.Instantiate(prefab);
                     BonusProps bonusProp = prop.GetComponent<BonusProps>();
                     if (hasPowerUp)
                     {
@@ -467,8 +466,8 @@ public class StageManager : MonoBehaviour
                         if (DataCenter.Instance.CurrentProfile.CurrentFightLevel == clearances)
                         {
                             DataCenter.Instance.AddAchievement(AchievementType.Clearance, 1);
-                            // Index 8 and count 4 are fixed checks on the achievement table.
-                            if (DataCenter.Instance.GameData.achievementArray[8].count == 4)
+                            // Count 4 is a fixed check on the Clearance entry of the achievement table.
+                            if (DataCenter.Instance.GameData.achievementArray[(int)AchievementType.Clearance].count == 4)
                             {
                                 DataCenter.Instance.AddAchievement(AchievementType.ShootingStar, 1);
                             }
