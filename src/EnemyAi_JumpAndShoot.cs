@@ -498,14 +498,14 @@ public class EnemyAi_JumpAndShoot : EnemyAI
 		Vector3 dir = GetDirection(raycastConfigArray[(int)type].direction);
 		float distance = raycastConfigArray[(int)type].length;
 		RaycastHit2D hitInfo = Physics2D.Raycast(pos, dir, distance, geometryLayerMask);
-		return hitInfo.collider != null ? true : false;
+		return hitInfo.collider != null;
 	}
 
 	public bool RaycastHitForHead()
 	{
 		Vector3 dir = GetDirection(Direction.Down);
 		RaycastHit2D hitInfo = Physics2D.Raycast(probeHeadTransform.position, dir, 2.5f, geometryLayerMask);
-		return hitInfo.collider != null ? true : false;
+		return hitInfo.collider != null;
 	}
 
 	Vector3 GetDirection(Direction direction)
