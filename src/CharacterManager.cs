@@ -158,15 +158,15 @@ public class CharacterManager : MonoBehaviour {
         gunManager = GetComponentInChildren<GunManager>();
         // Gun weight is added on equip and subtracted on unequip, so every GunOn must be matched
         // by one GunOff or weight drifts and speed with it.
-        gunManager.GunOn = (obj) =>
+        gunManager.GunOn = (gunId) =>
         {
             // Indexes gunInfoArray by the gun id passed in, so ids must stay inside that array.
-            weight += gameData.gunInfoArray[obj].weight;
+            weight += gameData.gunInfoArray[gunId].weight;
             SetSpeedByWeightChange();
         };
-        gunManager.GunOff = (obj) =>
+        gunManager.GunOff = (gunId) =>
         {
-            weight -= gameData.gunInfoArray[obj].weight;
+            weight -= gameData.gunInfoArray[gunId].weight;
             SetSpeedByWeightChange();
         };
         gunManager.OnRecoil = OnRecoil;
@@ -496,14 +496,14 @@ public class CharacterManager : MonoBehaviour {
                     break;
 
                 case PowerUpPropsType.Shield:
-                    UnityEngine.Object s = Resources.Load("Prefab/Props/shield");
-                    if (s != null)
+                    UnityEngine.Object shieldPrefab = Resources.Load("Prefab/Props/shield");
+                    if (shieldPrefab != null)
                     {
                         // noShield stops a second shield object from being created while one
                         // exists.
                         if (noShield)
                         {
-                            shield = Instantiate(s, transform.position, Quaternion.identity) as GameObject;
+                            shield = Instantiate(shieldPrefab, transform.position, Quaternion.identity) as GameObject;
                             shield.transform.SetParent(transform);
                             shield.transform.localPosition = new Vector3(0, 0, 0);
                         }
