@@ -67,10 +67,10 @@ public class GunManager : MonoBehaviour
         else
         {
             List<int> orderList = new List<int>();
-            bool[] arr = DataCenter.Instance.CurrentMapData.aiGunFlagArray;
-            for (int i = 0; i <arr.Length; i++)
+            bool[] aiGunFlagArray = DataCenter.Instance.CurrentMapData.aiGunFlagArray;
+            for (int i = 0; i <aiGunFlagArray.Length; i++)
             {
-                if(arr[i])
+                if(aiGunFlagArray[i])
                 {
                     orderList.Add(i);
                 }
@@ -284,10 +284,10 @@ public class GunManager : MonoBehaviour
         currentGunObj.transform.SetParent(transform);
         currentGunObj.transform.localPosition = Vector3.zero;
         currentGunObj.transform.localScale = Vector3.one;
-        var gi = currentGunObj.GetComponent<GunItem>();
-        gi.Init(gunId, characterManager.IsBoss);
-        gunPointPosition = gi.gunPointOffset;
-        cartridgePosition = gi.cartridgeOffset;
+        var gunItem = currentGunObj.GetComponent<GunItem>();
+        gunItem.Init(gunId, characterManager.IsBoss);
+        gunPointPosition = gunItem.gunPointOffset;
+        cartridgePosition = gunItem.cartridgeOffset;
         currentGunInfo = gameData.gunInfoArray[gunId];
 
         if (SceneLoader.Instance.CurrentSceneType != SceneType.home_scene)
