@@ -29,7 +29,7 @@ public class Bullet : MonoBehaviour {
     /// isMainCharac from this first call.
     /// </summary>
     public void Init(Queue<Bullet> bQueue, Transform pParent,
-        BulletInfo pBulletInfo, float pDamage, GameObject tobj, bool isMainPlayer)
+        BulletInfo pBulletInfo, float pDamage, GameObject trailPrefab, bool isMainPlayer)
     {
         bulletQueue = bQueue;
         parent = pParent;
@@ -44,7 +44,7 @@ public class Bullet : MonoBehaviour {
         isMainCharac = isMainPlayer;
 
         //Instantiate Bullet Particle
-        trailParticle = Instantiate(tobj);
+        trailParticle = Instantiate(trailPrefab);
         trailParticle.transform.SetParent(transform,false);
         trailParticle.transform.localPosition = Vector3.zero;
         trailParticle.transform.localScale = Vector3.one;
