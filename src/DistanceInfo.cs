@@ -18,7 +18,7 @@ public class DistanceInfo : MonoBehaviour
     float showWidth, showHeight;
 
     Quaternion originRot;
-    Quaternion originRot1;
+    Quaternion originTextRot;
 
     void Start()
     {
@@ -28,7 +28,7 @@ public class DistanceInfo : MonoBehaviour
             distanceText.text = ((int)Mathf.Abs(targetPlayer.transform.position.y)) + "";
         }
         originRot = transform.rotation;
-        originRot1 = distanceText.transform.rotation;
+        originTextRot = distanceText.transform.rotation;
     }
 
 
@@ -60,7 +60,7 @@ public class DistanceInfo : MonoBehaviour
 
         // The arrow turns by direction, mirrored to the other side when u.z is positive.
         transform.rotation = originRot * Quaternion.Euler(new Vector3(0, 0, direction * (u.z > 0 ? 1 : -1)));//根据左右值设置方向箭头的旋转方向
-        distanceText.transform.rotation = originRot1 * Quaternion.Euler(new Vector3(0, 0, u.z));
+        distanceText.transform.rotation = originTextRot * Quaternion.Euler(new Vector3(0, 0, u.z));
         
         //根据物体和摄像机的夹角设置方箭头图标位置
         Vector2 currentPosition = Camera.main.WorldToScreenPoint(targetPlayer.transform.position);
