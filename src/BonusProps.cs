@@ -24,7 +24,6 @@ public class BonusProps : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D other)
     {
-        int otherLayer = other.gameObject.layer;
         CharacterManager cm = other.gameObject.GetComponentInParent<CharacterManager>();
         // Only objects with a CharacterManager in their parents collect it, and only once: a second
         // collider in the same frame finds it already out of the list.
