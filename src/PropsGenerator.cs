@@ -133,7 +133,7 @@ public class PropsGenerator : MonoBehaviour {
 		}
 		Vector3 pos = PlatformData.Instance.propsBornPoint [index].position;
 		GameObject prop =Instantiate (propsPrefab, 
-			              new Vector3 (pos.x, pos.y + 1, 0), 
+			              new Vector3 (pos.x, pos.y + Props.PowerUpPropsYShift, 0), 
 			              Quaternion.identity,
 			              transform);
 		Props powerUpProps = prop.GetComponent<Props> ();
