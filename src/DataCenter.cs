@@ -275,8 +275,8 @@ public class DataCenter : MonoBehaviour
             while (reader.Read())
             {
                 // aid is used directly as an index into achievementArray.
-                int eid = reader.GetInt32(reader.GetOrdinal("aid"));
-                gameData.achievementArray[eid].count = reader.GetInt32(reader.GetOrdinal("count"));
+                int aid = reader.GetInt32(reader.GetOrdinal("aid"));
+                gameData.achievementArray[aid].count = reader.GetInt32(reader.GetOrdinal("count"));
             }
         }
 
@@ -301,9 +301,9 @@ public class DataCenter : MonoBehaviour
                             {
                                 int id = reader.GetInt32(reader.GetOrdinal("eid"));
                                 gameData.DecorateCollection.hairArray[id].unlock = true;
-                                int b = reader.GetInt32(reader.GetOrdinal("inuse"));
+                                int inUseValue = reader.GetInt32(reader.GetOrdinal("inuse"));
                                 // Only 1 means in use; any other stored value means not in use.
-                                bool inUse = b == 1 ? true : false;
+                                bool inUse = inUseValue == 1 ? true : false;
                                 gameData.DecorateCollection.hairArray[id].inUse = inUse;
                                 break;
                             }
@@ -312,8 +312,8 @@ public class DataCenter : MonoBehaviour
                                 int id = reader.GetInt32(reader.GetOrdinal("eid"));
                                 gameData.DecorateCollection.upClothArray[id].unlock = true;
 
-                                int b = reader.GetInt32(reader.GetOrdinal("inuse"));
-                                bool inUse = b == 1 ? true : false;
+                                int inUseValue = reader.GetInt32(reader.GetOrdinal("inuse"));
+                                bool inUse = inUseValue == 1 ? true : false;
                                 gameData.DecorateCollection.upClothArray[id].inUse = inUse;
                             }
                             break;
@@ -321,8 +321,8 @@ public class DataCenter : MonoBehaviour
                             {
                                 int id = reader.GetInt32(reader.GetOrdinal("eid"));
                                 gameData.DecorateCollection.pantsArray[id].unlock = true;
-                                int b = reader.GetInt32(reader.GetOrdinal("inuse"));
-                                bool inUse = b == 1 ? true : false;
+                                int inUseValue = reader.GetInt32(reader.GetOrdinal("inuse"));
+                                bool inUse = inUseValue == 1 ? true : false;
                                 gameData.DecorateCollection.pantsArray[id].inUse = inUse;
                             }
                             break;
@@ -330,8 +330,8 @@ public class DataCenter : MonoBehaviour
                             {
                                 int id = reader.GetInt32(reader.GetOrdinal("eid"));
                                 gameData.DecorateCollection.shoseArray[id].unlock = true;
-                                int b = reader.GetInt32(reader.GetOrdinal("inuse"));
-                                bool inUse = b == 1 ? true : false;
+                                int inUseValue = reader.GetInt32(reader.GetOrdinal("inuse"));
+                                bool inUse = inUseValue == 1 ? true : false;
                                 gameData.DecorateCollection.shoseArray[id].inUse = inUse;
                             }
                             break;
@@ -340,8 +340,8 @@ public class DataCenter : MonoBehaviour
                             {
                                 int id = reader.GetInt32(reader.GetOrdinal("eid"));
                                 gameData.DecorateCollection.eyeDecorateArray[id].unlock = true;
-                                int b = reader.GetInt32(reader.GetOrdinal("inuse"));
-                                bool inUse = b == 1 ? true : false;
+                                int inUseValue = reader.GetInt32(reader.GetOrdinal("inuse"));
+                                bool inUse = inUseValue == 1 ? true : false;
                                 gameData.DecorateCollection.eyeDecorateArray[id].inUse = inUse;
                             }
                             break;
@@ -350,8 +350,8 @@ public class DataCenter : MonoBehaviour
                                 int id = reader.GetInt32(reader.GetOrdinal("eid"));
 
                                 gameData.DecorateCollection.mouthDecorateArray[id].unlock = true;
-                                int b = reader.GetInt32(reader.GetOrdinal("inuse"));
-                                bool inUse = b == 1 ? true : false;
+                                int inUseValue = reader.GetInt32(reader.GetOrdinal("inuse"));
+                                bool inUse = inUseValue == 1 ? true : false;
                                 gameData.DecorateCollection.mouthDecorateArray[id].inUse = inUse;
                             }
                             break;
@@ -484,9 +484,9 @@ public class DataCenter : MonoBehaviour
             PlayerPrefs.SetInt(KEY_ALLOW_RATE_US, 1);
         }
 
-        int flag=PlayerPrefs.GetInt(KEY_ALLOW_RATE_US);
+        int allowRateUs=PlayerPrefs.GetInt(KEY_ALLOW_RATE_US);
 
-        if (flag==0)
+        if (allowRateUs==0)
         {
             allowRateusPopup = false;
         }
