@@ -15,16 +15,16 @@ public class ScrollCircle : ScrollRect {
 
     {
         base.OnDrag(eventData);
-        var contelocPos = content.anchoredPosition;
+        var contentPosition = content.anchoredPosition;
 
         // The base drag runs first. The content is then clamped onto the circle, so a position 2
         // radii away ends up at 1 radius in the same direction.
-        if (contelocPos.magnitude > mRadius)
+        if (contentPosition.magnitude > mRadius)
         {
 
-            contelocPos = contelocPos.normalized * mRadius;
+            contentPosition = contentPosition.normalized * mRadius;
 
-            SetContentAnchoredPosition(contelocPos);
+            SetContentAnchoredPosition(contentPosition);
         }
     }
 }
