@@ -35,7 +35,7 @@ public class UIMask : MonoBehaviour
     public static UIMask Create(Color color)
     {
         GameObject origin = Resources.Load("View/Common/mask") as GameObject;
-        GameObject maskObj = (GameObject)GameObject.Instantiate(origin);
+        GameObject maskObj = GameObject.Instantiate(origin);
 
         RectTransform rectTransform = maskObj.GetComponent<RectTransform>();
         rectTransform.SetParent(GameObject.Find("UIRoot").transform);
