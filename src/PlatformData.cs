@@ -40,16 +40,16 @@ public class PlatformData : MonoBehaviour
     public Vector3 GetRandomPosition(CharacterType type)
     {
         // Spawn positions are lifted 3 units above the chosen point.
-        Vector3 randomPosition = new Vector3(0, 3, 0);
+        Vector3 spawnOffset = new Vector3(0, 3, 0);
         if (type == CharacterType.Player)
         {
             // Random.Range with ints excludes the maximum. With 6 points, the player uses 0 to 2
             // and others use 3 to 5.
-            return characterAndPropsBornPoints[Random.Range(0, characterAndPropsBornPoints.Length / 2)].position + randomPosition;
+            return characterAndPropsBornPoints[Random.Range(0, characterAndPropsBornPoints.Length / 2)].position + spawnOffset;
         }
         else
         {
-            return characterAndPropsBornPoints[Random.Range(characterAndPropsBornPoints.Length / 2, characterAndPropsBornPoints.Length)].position + randomPosition;
+            return characterAndPropsBornPoints[Random.Range(characterAndPropsBornPoints.Length / 2, characterAndPropsBornPoints.Length)].position + spawnOffset;
         }
     }
 }
