@@ -293,8 +293,7 @@ public class CharacterPathController : MonoBehaviour
     {
         m_animator.SetBool("WALK", true);
         yield return new WaitForSeconds(moveTime);
-        int random = Random.Range(0, 4);
-        switch (random)
+        switch (Random.Range(0, 4))
         {
             case 0: m_animator.SetBool("IDLE", true); break;
             case 1: m_animator.SetBool("IDLE_ALT0", true); break;
