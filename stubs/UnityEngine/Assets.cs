@@ -50,8 +50,8 @@ namespace UnityEngine
                 else if (File.Exists(file + ".asset")) asset = Loader.Asset(JsonMapper.ToObject(File.ReadAllText(file + ".asset")));
                 else
                 {
-                    string text = new[] { ".bytes", ".txt", ".json" }.Select(e => file + e).FirstOrDefault(File.Exists);
-                    if (text != null) asset = new TextAsset { bytes = File.ReadAllBytes(text) };
+                    string textFile = new[] { ".bytes", ".txt", ".json" }.Select(e => file + e).FirstOrDefault(File.Exists);
+                    if (textFile != null) asset = new TextAsset { bytes = File.ReadAllBytes(textFile) };
                     else if (Loader.IsArt(type)) return Placeholder(type, Path.GetFileName(path));
                     else { if (missing.Add(path)) Debug.LogWarning("Resources.Load: no asset at " + path); return null; }
                 }
