@@ -19,17 +19,17 @@ namespace UnityEngine
         public Vector2 offsetMin
         {
             get => anchoredPosition - Mul(sizeDelta, pivot);
-            set { var o = value - offsetMin; sizeDelta -= o; anchoredPosition += Mul(o, One(pivot)); }
+            set { var o = value - offsetMin; sizeDelta -= o; anchoredPosition += Mul(o, OneMinus(pivot)); }
         }
 
         public Vector2 offsetMax
         {
-            get => anchoredPosition + Mul(sizeDelta, One(pivot));
+            get => anchoredPosition + Mul(sizeDelta, OneMinus(pivot));
             set { var o = value - offsetMax; sizeDelta += o; anchoredPosition += Mul(o, pivot); }
         }
 
         static Vector2 Mul(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
-        static Vector2 One(Vector2 p) => new Vector2(1 - p.x, 1 - p.y);
+        static Vector2 OneMinus(Vector2 p) => new Vector2(1 - p.x, 1 - p.y);
     }
 
     /// <summary>UI root marker.</summary>
