@@ -655,11 +655,11 @@ namespace QuavaVan
         {
             Time.timeScale = 1;
             timeTransform.gameObject.SetActive(true);
-            bool flag = true;
-            while (flag)
+            bool counting = true;
+            while (counting)
             {
                 // The outer loop runs one pass, because the inner loop always ends at zero or
-                // below and clears flag. With a limit of 0 or less, TimeOver fires at once without
+                // below and clears counting. With a limit of 0 or less, TimeOver fires at once without
                 // a wait.
                 fightTimerRemind = fightTimeLimit;
                 while (fightTimerRemind > 0)
@@ -672,7 +672,7 @@ namespace QuavaVan
                 }
                 if (fightTimerRemind <= 0)
                 {
-                    flag = false;
+                    counting = false;
                     StageManager.Instance.TimeOver();
                 }
                 fightTimerText.text = Utility.GetFormatTime(fightTimerRemind);
