@@ -384,7 +384,7 @@ namespace QuavaVan
             {
                 GunObject.unlock = true;
                 DataCenter.Instance.UnlockObject(ObjectType.Gun, eType, GunObject.id);
-                DataCenter.Instance.CurrentProfile.Weapenid = (GunObject.id);
+                DataCenter.Instance.CurrentProfile.Weapenid = GunObject.id;
                 //加载成就
                 DataCenter.Instance.AddAchievement(AchievementType.WeaponMaster, 1);
                 ReturnCallBack();
