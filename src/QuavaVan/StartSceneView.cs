@@ -46,11 +46,11 @@ namespace QuavaVan
         {
             ResourceRequest request = Resources.LoadAsync("Data/GameData");
             yield return request;
-            var temp = request.asset as GameData;
+            var gameData = request.asset as GameData;
 
             // The cast already done above gives null if the asset is not GameData, and DataCenter
             // gets that null.
-            DataCenter.Instance.Init("0", temp as GameData);
+            DataCenter.Instance.Init("0", gameData);
             load.gameObject.SetActive(false);
             txt.gameObject.SetActive(true);
             finger.gameObject.SetActive(true);
