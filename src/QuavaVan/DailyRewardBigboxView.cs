@@ -41,7 +41,7 @@ namespace QuavaVan
         private int rewardCoinCount;
         private int rewardDecorateId;
         private int rewardGunId;
-        private bool flag;
+        private bool decorateFound;
 
         public override void OnEnter(BaseContext context)
         {
@@ -56,11 +56,11 @@ namespace QuavaVan
             {
                 mask.gameObject.SetActive(true);
                 // Reused view: the picks are reset before Init, or itemCount would keep growing
-                // past 3 and flag would skip the outfit search.
+                // past 3 and decorateFound would skip the outfit search.
                 decorateId = -1;
                 gunId = -1;
                 itemCount = 1;
-                flag = false;
+                decorateFound = false;
             }
             //开始
             Init();
@@ -162,32 +162,32 @@ namespace QuavaVan
             // After the chain dArray holds the last array searched. When a piece is found, that is
             // the array it came from, which the layout later indexes with rewardDecorateId.
             DecorateObject[] dArray = null;
-            if (!flag)
+            if (!decorateFound)
             {
                 dArray = DataCenter.Instance.GameData.DecorateCollection.hairArray;
                 GetDecorateId(dArray);
             }
-            if (!flag)
+            if (!decorateFound)
             {
                 dArray = DataCenter.Instance.GameData.DecorateCollection.upClothArray;
                 GetDecorateId(dArray);
             }
-            if (!flag)
+            if (!decorateFound)
             {
                 dArray = DataCenter.Instance.GameData.DecorateCollection.pantsArray;
                 GetDecorateId(dArray);
             }
-            if (!flag)
+            if (!decorateFound)
             {
                 dArray = DataCenter.Instance.GameData.DecorateCollection.shoseArray;
                 GetDecorateId(dArray);
             }
-            if (!flag)
+            if (!decorateFound)
             {
                 dArray = DataCenter.Instance.GameData.DecorateCollection.eyeDecorateArray;
                 GetDecorateId(dArray);
             }
-            if (!flag)
+            if (!decorateFound)
             {
                 dArray = DataCenter.Instance.GameData.DecorateCollection.mouthDecorateArray;
                 GetDecorateId(dArray);
@@ -270,7 +270,7 @@ namespace QuavaVan
 
 
         /// <summary>
-        /// Sets flag, dType and the index of the first piece that is still locked and marked for
+        /// Sets decorateFound, dType and the index of the first piece that is still locked and marked for
         /// reward, and adds one to itemCount. With no match, rewardDecorateId stays -1 and nothing
         /// else changes.
         /// </summary>
@@ -283,7 +283,7 @@ namespace QuavaVan
                     rewardDecorateId = i;
                     itemCount++;
                     dType = dArray[i].type;
-                    flag = true;
+                    decorateFound = true;
                     break;
                 }
             }
