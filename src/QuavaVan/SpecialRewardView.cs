@@ -108,11 +108,11 @@ namespace QuavaVan
         /// </summary>
         void MainFuction()
         {
-            SpecialReward[] array = DataCenter.Instance.GameData.specialRewardPackArray;
+            SpecialReward[] rewardPackArray = DataCenter.Instance.GameData.specialRewardPackArray;
             if (!PluginManager.Instance.AdsDisable)
             {
                 coinTransform.gameObject.SetActive(true);
-                coinTransform.Find("name" + "/Text").GetComponent<Text>().text = array[0].coinCost + string.Empty;
+                coinTransform.Find("name" + "/Text").GetComponent<Text>().text = rewardPackArray[0].coinCost + string.Empty;
                 coinTransform.localPosition = new Vector3(pos3, posY, 0);
                 plus1Transform.gameObject.SetActive(true);
                 plus1Transform.localPosition = new Vector3(pos_plus1, posY, 0);
@@ -122,7 +122,7 @@ namespace QuavaVan
                 plus2Transform.localPosition = new Vector3(pos_plus2, posY, 0);
                 doubleCoinTransform.gameObject.SetActive(true);
                 doubleCoinTransform.localPosition = new Vector3(pos5, posY, 0);
-                iabButton.Init(array[0]);
+                iabButton.Init(rewardPackArray[0]);
                 // When the timer has run out it is claimed again, so a new period always starts
                 // and the shown time is above zero.
                 ClaimTimer ct = ClaimTimerHelper.Instance.GetClaimTimer(ClaimTimerType.SpecialReward1);
@@ -192,13 +192,13 @@ namespace QuavaVan
                     //只有金币礼包
                     case 1:
                         coinTransform.gameObject.SetActive(true);
-                        coinTransform.Find("name" + "/Text").GetComponent<Text>().text = array[1].coinCost + string.Empty;
+                        coinTransform.Find("name" + "/Text").GetComponent<Text>().text = rewardPackArray[1].coinCost + string.Empty;
                         coinTransform.localPosition = new Vector3(pos0, posY, 0);
                         break;
 
                     case 2:
                         coinTransform.gameObject.SetActive(true);
-                        coinTransform.Find("name" + "/Text").GetComponent<Text>().text = array[1].coinCost + string.Empty;
+                        coinTransform.Find("name" + "/Text").GetComponent<Text>().text = rewardPackArray[1].coinCost + string.Empty;
                         coinTransform.localPosition = new Vector3(pos1, posY, 0);
                         plus1Transform.gameObject.SetActive(true);
                         plus1Transform.localPosition = new Vector3(pos_plus0, posY, 0);
@@ -227,7 +227,7 @@ namespace QuavaVan
 
                     case 3:
                         coinTransform.gameObject.SetActive(true);
-                        coinTransform.Find("name" + "/Text").GetComponent<Text>().text = array[1].coinCost + string.Empty;
+                        coinTransform.Find("name" + "/Text").GetComponent<Text>().text = rewardPackArray[1].coinCost + string.Empty;
                         coinTransform.localPosition = new Vector3(pos3, posY, 0);
                         plus1Transform.gameObject.SetActive(true);
                         plus1Transform.localPosition = new Vector3(pos_plus1, posY, 0);
@@ -246,10 +246,10 @@ namespace QuavaVan
                 }
                 // Writes the picks into pack 1 before the purchase button reads it; -1 means none
                 // was found.
-                array[1].DecorateObject.id=decorateId;
-                array[1].DecorateObject.type = decorateType;
-                array[1].gunId = gunId;
-                iabButton.Init(array[1]);
+                rewardPackArray[1].DecorateObject.id=decorateId;
+                rewardPackArray[1].DecorateObject.type = decorateType;
+                rewardPackArray[1].gunId = gunId;
+                iabButton.Init(rewardPackArray[1]);
 
                 ClaimTimer ct = ClaimTimerHelper.Instance.GetClaimTimer(ClaimTimerType.SpecialReward2);
                 timeLeft = ct.GetTimeToClaim();
