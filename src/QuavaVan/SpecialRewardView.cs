@@ -48,7 +48,7 @@ namespace QuavaVan
         /// <summary>
         /// Static, so the outfit group chosen is shared by all instances and kept across openings.
         /// </summary>
-        static int index=0;
+        static int decorateGroupIndex=0;
         public override void OnEnter(BaseContext context)
         {
             base.OnEnter(context);
@@ -140,7 +140,7 @@ namespace QuavaVan
             else
             {
                 DecorateObject[] dArray = null;
-                switch (index)
+                switch (decorateGroupIndex)
                 {
                     case 0:
                         dArray=DataCenter.Instance.GameData.DecorateCollection.hairArray;
@@ -281,7 +281,7 @@ namespace QuavaVan
         }
 
         /// <summary>
-        /// Records the first locked reward item and counts it. Without a match index moves to the
+        /// Records the first locked reward item and counts it. Without a match decorateGroupIndex moves to the
         /// next group, so the next opening can look there.
         /// </summary>
         int GetDecorateId(DecorateObject[] dArray)
@@ -299,7 +299,7 @@ namespace QuavaVan
             }
             if (decorateId < 0)
             {
-                index = (index + 1) % 6;
+                decorateGroupIndex = (decorateGroupIndex + 1) % 6;
             }
             return decorateId;
         }
