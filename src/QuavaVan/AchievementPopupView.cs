@@ -85,17 +85,17 @@ namespace QuavaVan
             t.text = ac.count + "";
 
             Transform lockObj = fb.transform.Find("Image/lock");
-            GameObject FireObj = lockObj.gameObject;
+            GameObject lockIcon = lockObj.gameObject;
             // A count of zero or less shows the lock icon in place of the count.
             if (ac.count <= 0)
             {
                 t.gameObject.SetActive(false);
-                FireObj.SetActive(true);
+                lockIcon.SetActive(true);
             }
             else
             {
                 t.gameObject.SetActive(true);
-                FireObj.SetActive(false);
+                lockIcon.SetActive(false);
 
                 Transform t1 = fb.transform.Find("icon/Text");
                 Text t1Text = t1.GetComponent<Text>();
