@@ -376,25 +376,25 @@ public class CharacterManager : MonoBehaviour {
             switch (currentPropsType)
             {
                 case PowerUpPropsType.AddLife:
-                    activeTime = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[3].activeTime;
+                    activeTime = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.AddLife].activeTime;
                     return activeTime;
                 case PowerUpPropsType.JetPack:
-                    activeTime = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[1].activeTime;
+                    activeTime = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.JetPack].activeTime;
                     return activeTime;
                 case PowerUpPropsType.MiniMize:
-                    activeTime = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[4].activeTime;
+                    activeTime = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.MiniMize].activeTime;
                     return activeTime;
                 case PowerUpPropsType.Shield:
-                    activeTime = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[2].activeTime;
+                    activeTime = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.Shield].activeTime;
                     return activeTime;
                 case PowerUpPropsType.SpeedUp:
-                    activeTime = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[0].activeTime;
+                    activeTime = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.SpeedUp].activeTime;
                     return activeTime;
                 case PowerUpPropsType.ThreeJump:
-                    activeTime = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[5].activeTime;
+                    activeTime = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.ThreeJump].activeTime;
                     return activeTime;
                 case PowerUpPropsType.Transparent:
-                    activeTime = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[6].activeTime;
+                    activeTime = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.Transparent].activeTime;
                     return activeTime;
                 default:
                     return 10;
@@ -410,25 +410,25 @@ public class CharacterManager : MonoBehaviour {
             switch (currentPropsType)
             {
                 case PowerUpPropsType.AddLife:
-                    activeTime = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[3].activeTime;
+                    activeTime = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.AddLife].activeTime;
                     return activeTime;
                 case PowerUpPropsType.JetPack:
-                    activeTime = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[1].activeTime;
+                    activeTime = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.JetPack].activeTime;
                     return activeTime;
                 case PowerUpPropsType.MiniMize:
-                    activeTime = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[4].activeTime;
+                    activeTime = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.MiniMize].activeTime;
                     return activeTime;
                 case PowerUpPropsType.Shield:
-                    activeTime = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[2].activeTime;
+                    activeTime = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.Shield].activeTime;
                     return activeTime;
                 case PowerUpPropsType.SpeedUp:
-                    activeTime = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[0].activeTime;
+                    activeTime = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.SpeedUp].activeTime;
                     return activeTime;
                 case PowerUpPropsType.ThreeJump:
-                    activeTime = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[5].activeTime;
+                    activeTime = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.ThreeJump].activeTime;
                     return activeTime;
                 case PowerUpPropsType.Transparent:
-                    activeTime = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[6].activeTime;
+                    activeTime = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.Transparent].activeTime;
                     return activeTime;
                 default:
                     return 10;
@@ -565,7 +565,7 @@ public class CharacterManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// 吃到道具后延长状态的计时处理协程T0
+    /// 吃到道具后延长状态的计时处理协程
     /// </summary>
     /// <param name="type"></param>
     /// <returns></returns>
@@ -693,7 +693,7 @@ public class CharacterManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// 武器重量影响平移效果Above PAR_LEVEL
+    /// 武器重量影响平移效果
     /// </summary>
     /// <param name="pushDirection">推动方向</param>
     public void OnRecoil(int pushDirection, float recoil)
@@ -703,7 +703,7 @@ public class CharacterManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// 中弹效果above PAR_LEVEL
+    /// 中弹效果
     /// </summary>
     public void OnBulletHit(float damage,int bulletDirection)
     {
@@ -755,9 +755,9 @@ public class CharacterManager : MonoBehaviour {
     /// Shows one, two or three digits; counts of 1000 and above change nothing. The digit group
     /// moves left at exactly 10 and 100, and only a reset to 0 moves it back.
     /// </summary>
-    private void InitNunber(int level)
+    private void InitNunber(int comboCount)
     {
-        if (level == 0)
+        if (comboCount == 0)
         {
             comboNumberTransforms[1].GetComponent<SpriteActive>().SetDeActive();
             comboNumberTransforms[2].GetComponent<SpriteActive>().SetDeActive();
@@ -765,7 +765,7 @@ public class CharacterManager : MonoBehaviour {
             comboHit.sprite = null;
             comboNumberTransform.localPosition = comboNumberOriginPosition;
         }
-        if (level == 1)
+        if (comboCount == 1)
         {
             comboNumberTransforms[1].GetComponent<SpriteActive>().SetDeActive();
             comboNumberTransforms[2].GetComponent<SpriteActive>().SetDeActive();
@@ -773,27 +773,27 @@ public class CharacterManager : MonoBehaviour {
             // A single hit shows only the label from comboHitSprites[0] with no digits.
             comboHit.sprite = DataCenter.Instance.GameData.comboSprites.comboHitSprites[0];
         }
-        if (level > 1 && level < 10)
+        if (comboCount > 1 && comboCount < 10)
         {
             comboNumberTransforms[2].GetComponent<SpriteActive>().SetDeActive();
             comboNumberTransforms[3].GetComponent<SpriteActive>().SetDeActive();
-            comboNumberSprites[0].sprite = DataCenter.Instance.GameData.comboSprites.comboNumberSprites[level];
+            comboNumberSprites[0].sprite = DataCenter.Instance.GameData.comboSprites.comboNumberSprites[comboCount];
             comboHit.sprite = DataCenter.Instance.GameData.comboSprites.comboHitSprites[1];
         }
-        else if (level >= 10 && level < 100)
+        else if (comboCount >= 10 && comboCount < 100)
         {
-            if (level == 10) comboNumberTransform.localPosition = new Vector3(comboNumberTransform.localPosition.x-0.25f, comboNumberTransform.localPosition.y, comboNumberTransform.localPosition.z);
+            if (comboCount == 10) comboNumberTransform.localPosition = new Vector3(comboNumberTransform.localPosition.x-0.25f, comboNumberTransform.localPosition.y, comboNumberTransform.localPosition.z);
             comboNumberTransforms[3].GetComponent<SpriteActive>().SetDeActive();
-            comboNumberSprites[0].sprite = DataCenter.Instance.GameData.comboSprites.comboNumberSprites[level / 10];
-            comboNumberSprites[1].sprite = DataCenter.Instance.GameData.comboSprites.comboNumberSprites[level % 10];
+            comboNumberSprites[0].sprite = DataCenter.Instance.GameData.comboSprites.comboNumberSprites[comboCount / 10];
+            comboNumberSprites[1].sprite = DataCenter.Instance.GameData.comboSprites.comboNumberSprites[comboCount % 10];
             comboHit.sprite = DataCenter.Instance.GameData.comboSprites.comboHitSprites[1];
         }
-        else if (level >= 100 && level < 1000)
+        else if (comboCount >= 100 && comboCount < 1000)
         {
-            if (level == 100) comboNumberTransform.localPosition = new Vector3(comboNumberTransform.localPosition.x-0.5f, comboNumberTransform.localPosition.y, comboNumberTransform.localPosition.z);
-            comboNumberSprites[0].sprite = DataCenter.Instance.GameData.comboSprites.comboNumberSprites[level / 100];
-            comboNumberSprites[1].sprite = DataCenter.Instance.GameData.comboSprites.comboNumberSprites[(level / 10) % 10];
-            comboNumberSprites[2].sprite = DataCenter.Instance.GameData.comboSprites.comboNumberSprites[level % 10];
+            if (comboCount == 100) comboNumberTransform.localPosition = new Vector3(comboNumberTransform.localPosition.x-0.5f, comboNumberTransform.localPosition.y, comboNumberTransform.localPosition.z);
+            comboNumberSprites[0].sprite = DataCenter.Instance.GameData.comboSprites.comboNumberSprites[comboCount / 100];
+            comboNumberSprites[1].sprite = DataCenter.Instance.GameData.comboSprites.comboNumberSprites[(comboCount / 10) % 10];
+            comboNumberSprites[2].sprite = DataCenter.Instance.GameData.comboSprites.comboNumberSprites[comboCount % 10];
             comboHit.sprite = DataCenter.Instance.GameData.comboSprites.comboHitSprites[1];
         }
     }
