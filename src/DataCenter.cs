@@ -303,7 +303,7 @@ public class DataCenter : MonoBehaviour
                                 gameData.DecorateCollection.hairArray[id].unlock = true;
                                 int inUseValue = reader.GetInt32(reader.GetOrdinal("inuse"));
                                 // Only 1 means in use; any other stored value means not in use.
-                                bool inUse = inUseValue == 1 ? true : false;
+                                bool inUse = inUseValue == 1;
                                 gameData.DecorateCollection.hairArray[id].inUse = inUse;
                                 break;
                             }
@@ -313,7 +313,7 @@ public class DataCenter : MonoBehaviour
                                 gameData.DecorateCollection.upClothArray[id].unlock = true;
 
                                 int inUseValue = reader.GetInt32(reader.GetOrdinal("inuse"));
-                                bool inUse = inUseValue == 1 ? true : false;
+                                bool inUse = inUseValue == 1;
                                 gameData.DecorateCollection.upClothArray[id].inUse = inUse;
                             }
                             break;
@@ -322,7 +322,7 @@ public class DataCenter : MonoBehaviour
                                 int id = reader.GetInt32(reader.GetOrdinal("eid"));
                                 gameData.DecorateCollection.pantsArray[id].unlock = true;
                                 int inUseValue = reader.GetInt32(reader.GetOrdinal("inuse"));
-                                bool inUse = inUseValue == 1 ? true : false;
+                                bool inUse = inUseValue == 1;
                                 gameData.DecorateCollection.pantsArray[id].inUse = inUse;
                             }
                             break;
@@ -331,7 +331,7 @@ public class DataCenter : MonoBehaviour
                                 int id = reader.GetInt32(reader.GetOrdinal("eid"));
                                 gameData.DecorateCollection.shoseArray[id].unlock = true;
                                 int inUseValue = reader.GetInt32(reader.GetOrdinal("inuse"));
-                                bool inUse = inUseValue == 1 ? true : false;
+                                bool inUse = inUseValue == 1;
                                 gameData.DecorateCollection.shoseArray[id].inUse = inUse;
                             }
                             break;
@@ -341,7 +341,7 @@ public class DataCenter : MonoBehaviour
                                 int id = reader.GetInt32(reader.GetOrdinal("eid"));
                                 gameData.DecorateCollection.eyeDecorateArray[id].unlock = true;
                                 int inUseValue = reader.GetInt32(reader.GetOrdinal("inuse"));
-                                bool inUse = inUseValue == 1 ? true : false;
+                                bool inUse = inUseValue == 1;
                                 gameData.DecorateCollection.eyeDecorateArray[id].inUse = inUse;
                             }
                             break;
@@ -351,7 +351,7 @@ public class DataCenter : MonoBehaviour
 
                                 gameData.DecorateCollection.mouthDecorateArray[id].unlock = true;
                                 int inUseValue = reader.GetInt32(reader.GetOrdinal("inuse"));
-                                bool inUse = inUseValue == 1 ? true : false;
+                                bool inUse = inUseValue == 1;
                                 gameData.DecorateCollection.mouthDecorateArray[id].inUse = inUse;
                             }
                             break;

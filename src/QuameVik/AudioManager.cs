@@ -185,7 +185,7 @@ namespace QuameVik
             }
             else
             {
-                soundStatus = PlayerPrefs.GetInt("sound") == 0 ? false : true;
+                soundStatus = PlayerPrefs.GetInt("sound") != 0;
             }
 
             if (!PlayerPrefs.HasKey("music"))
@@ -195,7 +195,7 @@ namespace QuameVik
             }
             else
             {
-                musicStatus = PlayerPrefs.GetInt("music") == 0 ? false : true;
+                musicStatus = PlayerPrefs.GetInt("music") != 0;
             }
         }
 
