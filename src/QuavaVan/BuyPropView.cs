@@ -86,44 +86,42 @@ namespace QuavaVan
             switch (propType)
             {
                 case PowerUpPropsType.Transparent:
-                    // Each type reads a fixed slot of powerUpPropsArray, so the array order must
-                    // match these indices.
-                    profileImage.sprite = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[6].profileSprite;
+                    profileImage.sprite = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.Transparent].profileSprite;
                     profileImage.SetNativeSize();
                     profileImage.transform.localScale = Vector3.one * 2;
                     profileImage.transform.localEulerAngles = Vector3.zero;
                     ShowPropMain(propType);
                     break;
                 case PowerUpPropsType.ThreeJump:
-                    profileImage.sprite = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[5].profileSprite;
+                    profileImage.sprite = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.ThreeJump].profileSprite;
                     profileImage.SetNativeSize();
                     profileImage.transform.localScale = Vector3.one * 2;
                     profileImage.transform.localEulerAngles = Vector3.zero;
                     ShowPropMain(propType);
                     break;
                 case PowerUpPropsType.AddLife:
-                    profileImage.sprite = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[3].profileSprite;
+                    profileImage.sprite = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.AddLife].profileSprite;
                     profileImage.SetNativeSize();
                     profileImage.transform.localScale = Vector3.one * 2;
                     profileImage.transform.localEulerAngles = Vector3.zero;
                     ShowPropMain(propType);
                     break;
                 case PowerUpPropsType.JetPack:
-                    profileImage.sprite = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[1].profileSprite;
+                    profileImage.sprite = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.JetPack].profileSprite;
                     profileImage.SetNativeSize();
                     profileImage.transform.localEulerAngles = Vector3.zero;
                     profileImage.transform.localScale = Vector3.one * 2;
                     ShowPropMain(propType);
                     break;
                 case PowerUpPropsType.MiniMize:
-                    profileImage.sprite = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[4].profileSprite;
+                    profileImage.sprite = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.MiniMize].profileSprite;
                     profileImage.SetNativeSize();
                     profileImage.transform.localScale = Vector3.one * 2;
                     profileImage.transform.localEulerAngles = Vector3.zero;
                     ShowPropMain(propType);
                     break;
                 case PowerUpPropsType.Shield:
-                    profileImage.sprite = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[2].profileSprite;
+                    profileImage.sprite = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.Shield].profileSprite;
                     profileImage.SetNativeSize();
                     // The Shield sprite is drawn at 0.8 scale; every other power-up is drawn at 2.
                     profileImage.transform.localScale = Vector3.one * 0.8f;
@@ -131,7 +129,7 @@ namespace QuavaVan
                     ShowPropMain(propType);
                     break;
                 case PowerUpPropsType.SpeedUp:
-                    profileImage.sprite = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[0].profileSprite;
+                    profileImage.sprite = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.SpeedUp].profileSprite;
                     profileImage.SetNativeSize();
                     profileImage.transform.localScale = Vector3.one * 2;
                     profileImage.transform.localEulerAngles = Vector3.zero;
@@ -148,32 +146,32 @@ namespace QuavaVan
                     case PowerUpPropsType.Transparent:
                         // The in-memory count is incremented first, then that new total is passed
                         // to ChangePropsCount.
-                        DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[6].count += 1;
-                        DataCenter.Instance.ChangePropsCount(ObjectType.PowerUpProps, PowerUpPropsType.Transparent, DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[6].count);
+                        DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.Transparent].count += 1;
+                        DataCenter.Instance.ChangePropsCount(ObjectType.PowerUpProps, PowerUpPropsType.Transparent, DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.Transparent].count);
                         break;
                     case PowerUpPropsType.ThreeJump:
-                        DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[5].count += 1;
-                        DataCenter.Instance.ChangePropsCount(ObjectType.PowerUpProps, PowerUpPropsType.ThreeJump, DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[5].count);
+                        DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.ThreeJump].count += 1;
+                        DataCenter.Instance.ChangePropsCount(ObjectType.PowerUpProps, PowerUpPropsType.ThreeJump, DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.ThreeJump].count);
                         break;
                     case PowerUpPropsType.AddLife:
-                        DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[3].count += 1;
-                        DataCenter.Instance.ChangePropsCount(ObjectType.PowerUpProps, PowerUpPropsType.AddLife, DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[3].count);
+                        DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.AddLife].count += 1;
+                        DataCenter.Instance.ChangePropsCount(ObjectType.PowerUpProps, PowerUpPropsType.AddLife, DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.AddLife].count);
                         break;
                     case PowerUpPropsType.JetPack:
-                        DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[1].count += 1;
-                        DataCenter.Instance.ChangePropsCount(ObjectType.PowerUpProps, PowerUpPropsType.JetPack, DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[1].count);
+                        DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.JetPack].count += 1;
+                        DataCenter.Instance.ChangePropsCount(ObjectType.PowerUpProps, PowerUpPropsType.JetPack, DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.JetPack].count);
                         break;
                     case PowerUpPropsType.MiniMize:
-                        DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[4].count += 1;
-                        DataCenter.Instance.ChangePropsCount(ObjectType.PowerUpProps, PowerUpPropsType.MiniMize, DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[4].count);
+                        DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.MiniMize].count += 1;
+                        DataCenter.Instance.ChangePropsCount(ObjectType.PowerUpProps, PowerUpPropsType.MiniMize, DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.MiniMize].count);
                         break;
                     case PowerUpPropsType.Shield:
-                        DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[2].count += 1;
-                        DataCenter.Instance.ChangePropsCount(ObjectType.PowerUpProps, PowerUpPropsType.Shield, DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[2].count);
+                        DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.Shield].count += 1;
+                        DataCenter.Instance.ChangePropsCount(ObjectType.PowerUpProps, PowerUpPropsType.Shield, DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.Shield].count);
                         break;
                     case PowerUpPropsType.SpeedUp:
-                        DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[0].count += 1;
-                        DataCenter.Instance.ChangePropsCount(ObjectType.PowerUpProps, PowerUpPropsType.SpeedUp, DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[0].count);
+                        DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.SpeedUp].count += 1;
+                        DataCenter.Instance.ChangePropsCount(ObjectType.PowerUpProps, PowerUpPropsType.SpeedUp, DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.SpeedUp].count);
                         break;
                 }
                 // The dialog closes after a successful coin purchase.
@@ -183,8 +181,6 @@ namespace QuavaVan
         private void ShowPropMain(PowerUpPropsType propType)
         {
             buttonCoin.Init();
-            // This indexes by the enum value, unlike the fixed slots in PropInit, so both must
-            // agree for the config to match the sprite.
             PowerUpProps config = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)propType];
             // A cost of zero or less leaves the coin button at whatever Init set.
             if (config.coinCost > 0)

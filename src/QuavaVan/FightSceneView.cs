@@ -368,26 +368,23 @@ namespace QuavaVan
                     break;
             }
 
-            // The stock array is ordered by index: 0 speed up, 1 jetpack, 2 shield, 3 add life, 4
-            // minimize, 5 three jump, 6 transparent. Every handler below uses this mapping, so a
-            // reorder must change all of them.
-            transparentNumText.text = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[6].count + string.Empty;
-            threejumpNumText.text = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[5].count + string.Empty;
-            minimizeNumText.text = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[4].count + string.Empty;
-            speedupNumText.text = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[0].count + string.Empty;
-            shieldNumText.text = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[2].count + string.Empty;
-            jetpackNumText.text = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[1].count + string.Empty;
-            addlifeNumText.text = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[3].count + string.Empty;
+            transparentNumText.text = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.Transparent].count + string.Empty;
+            threejumpNumText.text = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.ThreeJump].count + string.Empty;
+            minimizeNumText.text = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.MiniMize].count + string.Empty;
+            speedupNumText.text = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.SpeedUp].count + string.Empty;
+            shieldNumText.text = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.Shield].count + string.Empty;
+            jetpackNumText.text = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.JetPack].count + string.Empty;
+            addlifeNumText.text = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.AddLife].count + string.Empty;
 
             // These fields keep the same array entries, so the count checks in OnButtonEnable and
             // DisplayPropsNum read the entry that the handlers change.
-            powerUpPropsAddLife = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[3];
-            powerUpPropsTransparent = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[6];
-            powerUpPropsThreeJump = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[5];
-            powerUpPropsMiniMize = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[4];
-            powerUpPropsSpeedUp = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[0];
-            powerUpPropsShield = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[2];
-            powerUpPropsJetPack = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[1];
+            powerUpPropsAddLife = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.AddLife];
+            powerUpPropsTransparent = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.Transparent];
+            powerUpPropsThreeJump = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.ThreeJump];
+            powerUpPropsMiniMize = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.MiniMize];
+            powerUpPropsSpeedUp = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.SpeedUp];
+            powerUpPropsShield = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.Shield];
+            powerUpPropsJetPack = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.JetPack];
 
             // Setting enabled to false on the Button component stops clicks but leaves the button
             // drawn. Bonus levels lock every power-up, whatever the stock.
@@ -434,8 +431,8 @@ namespace QuavaVan
                 AudioManager.Instance.PlayTone(ToneType.ButtonClick);
                 StageManager.Instance.UIUsePowerUps(PowerUpPropsType.AddLife);
                 addlifeButton.enabled = false;
-                DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[3].count -= 1;
-                addlifeNumText.text = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[3].count + string.Empty;
+                DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.AddLife].count -= 1;
+                addlifeNumText.text = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.AddLife].count + string.Empty;
                 DataCenter.Instance.ChangePropsCount(ObjectType.PowerUpProps, PowerUpPropsType.AddLife, powerUpPropsAddLife.count);
                 // Add life changes the player's lives at once, so card 0 is refreshed here as well
                 // as through lifeCountChange. A lone fighter in a timed level has no card.
@@ -451,8 +448,8 @@ namespace QuavaVan
                 AudioManager.Instance.PlayTone(ToneType.ButtonClick);
                 StageManager.Instance.UIUsePowerUps(PowerUpPropsType.Transparent);
                 transparentButton.enabled = false;
-                DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[6].count -= 1;
-                transparentNumText.text = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[6].count + string.Empty;
+                DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.Transparent].count -= 1;
+                transparentNumText.text = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.Transparent].count + string.Empty;
                 DataCenter.Instance.ChangePropsCount(ObjectType.PowerUpProps, PowerUpPropsType.Transparent, powerUpPropsTransparent.count);
                 DataCenter.Instance.GameStatistic.Props++;
             });
@@ -461,8 +458,8 @@ namespace QuavaVan
                 AudioManager.Instance.PlayTone(ToneType.ButtonClick);
                 StageManager.Instance.UIUsePowerUps(PowerUpPropsType.ThreeJump);
                 threejumpButton.enabled = false;
-                DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[5].count -= 1;
-                threejumpNumText.text = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[5].count + string.Empty;
+                DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.ThreeJump].count -= 1;
+                threejumpNumText.text = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.ThreeJump].count + string.Empty;
                 DataCenter.Instance.ChangePropsCount(ObjectType.PowerUpProps, PowerUpPropsType.ThreeJump, powerUpPropsThreeJump.count);
                 DataCenter.Instance.GameStatistic.Props++;
             });
@@ -471,8 +468,8 @@ namespace QuavaVan
                 AudioManager.Instance.PlayTone(ToneType.ButtonClick);
                 StageManager.Instance.UIUsePowerUps(PowerUpPropsType.MiniMize);
                 minimizeButton.enabled = false;
-                DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[4].count -= 1;
-                minimizeNumText.text = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[4].count + string.Empty;
+                DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.MiniMize].count -= 1;
+                minimizeNumText.text = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.MiniMize].count + string.Empty;
                 DataCenter.Instance.ChangePropsCount(ObjectType.PowerUpProps, PowerUpPropsType.MiniMize, powerUpPropsMiniMize.count);
                 DataCenter.Instance.GameStatistic.Props++;
             });
@@ -481,8 +478,8 @@ namespace QuavaVan
                 AudioManager.Instance.PlayTone(ToneType.ButtonClick);
                 StageManager.Instance.UIUsePowerUps(PowerUpPropsType.SpeedUp);
                 speedupButton.enabled = false;
-                DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[0].count -= 1;
-                speedupNumText.text = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[0].count + string.Empty;
+                DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.SpeedUp].count -= 1;
+                speedupNumText.text = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.SpeedUp].count + string.Empty;
                 DataCenter.Instance.ChangePropsCount(ObjectType.PowerUpProps, PowerUpPropsType.SpeedUp, powerUpPropsSpeedUp.count);
                 DataCenter.Instance.GameStatistic.Props++;
             });
@@ -491,8 +488,8 @@ namespace QuavaVan
                 AudioManager.Instance.PlayTone(ToneType.ButtonClick);
                 StageManager.Instance.UIUsePowerUps(PowerUpPropsType.Shield);
                 shieldButton.enabled = false;
-                DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[2].count -= 1;
-                shieldNumText.text = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[2].count + string.Empty;
+                DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.Shield].count -= 1;
+                shieldNumText.text = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.Shield].count + string.Empty;
                 DataCenter.Instance.ChangePropsCount(ObjectType.PowerUpProps, PowerUpPropsType.Shield, powerUpPropsShield.count);
                 DataCenter.Instance.GameStatistic.Props++;
             });
@@ -501,8 +498,8 @@ namespace QuavaVan
                 AudioManager.Instance.PlayTone(ToneType.ButtonClick);
                 StageManager.Instance.UIUsePowerUps(PowerUpPropsType.JetPack);
                 jetpackButton.enabled = false;
-                DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[1].count -= 1;
-                jetpackNumText.text = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[1].count + string.Empty;
+                DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.JetPack].count -= 1;
+                jetpackNumText.text = DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.JetPack].count + string.Empty;
                 DataCenter.Instance.ChangePropsCount(ObjectType.PowerUpProps, PowerUpPropsType.JetPack, powerUpPropsJetPack.count);
                 DataCenter.Instance.GameStatistic.Props++;
             });
@@ -602,37 +599,37 @@ namespace QuavaVan
             switch (propsType)
             {
                 case PowerUpPropsType.AddLife:
-                    DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[3].count += 1;
+                    DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.AddLife].count += 1;
                     DataCenter.Instance.ChangePropsCount(ObjectType.PowerUpProps, PowerUpPropsType.AddLife, powerUpPropsAddLife.count);
                     addlifeNumText.text = powerUpPropsAddLife.count + string.Empty;
                     break;
                 case PowerUpPropsType.Transparent:
-                    DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[6].count += 1;
+                    DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.Transparent].count += 1;
                     DataCenter.Instance.ChangePropsCount(ObjectType.PowerUpProps, PowerUpPropsType.Transparent, powerUpPropsTransparent.count);
                     transparentNumText.text = powerUpPropsTransparent.count + string.Empty;
                     break;
                 case PowerUpPropsType.ThreeJump:
-                    DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[5].count += 1;
+                    DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.ThreeJump].count += 1;
                     DataCenter.Instance.ChangePropsCount(ObjectType.PowerUpProps, PowerUpPropsType.ThreeJump, powerUpPropsThreeJump.count);
                     threejumpNumText.text = powerUpPropsThreeJump.count + string.Empty;
                     break;
                 case PowerUpPropsType.MiniMize:
-                    DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[4].count += 1;
+                    DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.MiniMize].count += 1;
                     DataCenter.Instance.ChangePropsCount(ObjectType.PowerUpProps, PowerUpPropsType.MiniMize, powerUpPropsMiniMize.count);
                     minimizeNumText.text = powerUpPropsMiniMize.count + string.Empty;
                     break;
                 case PowerUpPropsType.SpeedUp:
-                    DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[0].count += 1;
+                    DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.SpeedUp].count += 1;
                     DataCenter.Instance.ChangePropsCount(ObjectType.PowerUpProps, PowerUpPropsType.SpeedUp, powerUpPropsSpeedUp.count);
                     speedupNumText.text = powerUpPropsSpeedUp.count + string.Empty;
                     break;
                 case PowerUpPropsType.Shield:
-                    DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[2].count += 1;
+                    DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.Shield].count += 1;
                     DataCenter.Instance.ChangePropsCount(ObjectType.PowerUpProps, PowerUpPropsType.Shield, powerUpPropsShield.count);
                     shieldNumText.text = powerUpPropsShield.count + string.Empty;
                     break;
                 case PowerUpPropsType.JetPack:
-                    DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[1].count += 1;
+                    DataCenter.Instance.GameData.PowerUpPropsConfig.powerUpPropsArray[(int)PowerUpPropsType.JetPack].count += 1;
                     DataCenter.Instance.ChangePropsCount(ObjectType.PowerUpProps, PowerUpPropsType.JetPack, powerUpPropsJetPack.count);
                     jetpackNumText.text = powerUpPropsJetPack.count + string.Empty;
                     break;
