@@ -80,8 +80,8 @@ namespace QuavaVan
             Transform explaion = fb.transform.Find("explain");
             explaion.GetComponent<Text>().text = LTLocalization.GetText((51 + index *2 + 1) + "");
 
-            Transform tri = fb.transform.Find("Image/Text");
-            Text t = tri.GetComponent<Text>();
+            Transform countTransform = fb.transform.Find("Image/Text");
+            Text t = countTransform.GetComponent<Text>();
             t.text = ac.count + "";
 
             Transform lockObj = fb.transform.Find("Image/lock");

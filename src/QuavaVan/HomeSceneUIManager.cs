@@ -19,7 +19,7 @@ namespace QuavaVan
 			float maxHeight = 768;
 			float curWidth = 0;
 			float curHeight = 0;
-			float fcofw = 0;
+			float widthFactor = 0;
 
 			curWidth = Screen.width;
 			curHeight = Screen.height;
@@ -29,10 +29,10 @@ namespace QuavaVan
 			// gives a non-zero factor and the canvas matches width so nothing is cut off at the
 			// sides; wider screens match height.
 			if(aspCur<aspWidth)
-				fcofw=aspWidth/aspCur;
+				widthFactor=aspWidth/aspCur;
 
 			UnityEngine.UI.CanvasScaler cs =transform.GetComponent<UnityEngine.UI.CanvasScaler>();
-			if(fcofw==0)
+			if(widthFactor==0)
 				cs.matchWidthOrHeight = 1;
 			else
 				cs.matchWidthOrHeight = 0;
